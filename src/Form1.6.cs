@@ -353,5 +353,18 @@ namespace SBPReporting
                 }
             }
         }
+
+        private void button17_Click(object sender, EventArgs e)
+        {
+            pictureBox1.Visible = true;
+            MemoItems.RunWorkerAsync();
+        }
+
+        private void MemoItems_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            dsForexter.Clear();
+            MessageBox.Show("Memo Items Import Completed !");
+            pictureBox1.Visible = false;
+        }
     }
 }
