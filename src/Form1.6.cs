@@ -255,7 +255,7 @@ namespace SBPReporting
                     "FC.createdate = To_Date('" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
                     "', 'dd-Mon-yyyy') - 1  order by FC.createdate,FC.bank_excco,FC.FCCode  )  UNION ALL SELECT '" +
                     Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
-                    "'TOM Buy' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
+                    "'TOM Sell' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
                     Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS " +
                     "TransDate,'000001' AS BranchCode, fccode AS CurrencyCode, fcqty AS TransactionAmount, EQPKR AS " +
                     "RatePKRPerFCY, EQUSD AS RateFCYPerUSD, '64' AS CustomerCNIC, ' ' AS CustomerName, " +

@@ -221,5 +221,96 @@ namespace SBPReporting.Tests
             }
             Assert.Equal(0, Written().Rows.Count);
         }
+        private static void SeedBankBalances()
+        {
+            Account("001001001004001", "FC In Bank");
+            Db.Execute("hqdb", "INSERT INTO bankdetail VALUES (1, 'Bank A L Habib Ltd', 'EUR', 'Main', 'ACC-1'), (2, 'Habib Metro Bank', 'USD', 'Main', 'ACC-2')");
+            Voucher("000001", "001001001004001", "EUR", new DateTime(2024, 3, 1), 100, 0, 30000, 0, 1);
+            Voucher("000001", "001001001004001", "EUR", new DateTime(2024, 3, 2), 50, 0, 15000, 0, 1);
+            Voucher("000001", "001001001004001", "USD", new DateTime(2024, 3, 1), 200, 0, 56000, 0, 2);
+            Voucher("000002", "001001001004001", "EUR", new DateTime(2024, 3, 1), 999, 0, 299700, 0, 1);
+            UsdCustomerRate(new DateTime(2024, 3, 1), 100, 280);
+        }
+
+        // Days 1 and 2 March: a running balance per day, rated against that day's USD average.
+        private static void AssertBankBalances(string label, string purpose)
+        {
+            DataTable rows = Db.Rows("sbpreporting", "SELECT * FROM dailytransactionbank ORDER BY transactiondate, currencycode");
+            Assert.Equal(
+                new[] { "03/01/2024 EUR 100 1.071429", "03/01/2024 USD 200 1", "03/02/2024 EUR 150 0", "03/02/2024 USD 200 1" },
+                rows.Rows.Cast<DataRow>().Select(r => ((DateTime)r["transactiondate"]).ToString("MM/dd/yyyy") + " " + r["currencycode"] + " " + r["amount"] + " " + r["ratefcyperusd"]));
+            DataRow eur = rows.Rows[0];
+            Assert.Equal(new object[] { "03/31/2024", label + " Bank A L Habib Ltd EUR", purpose, 300.0, 30000.0, 107.1429, "23", "355", "ACC-1", "ETH" },
+                new[] { eur["dataperiod"], eur["statementname"], eur["purposecode"], eur["ratepkrperfcy"], eur["amountinequivalentpkr"], eur["amountinequivalentusd"], eur["customerid"], eur["customerbranchcodeifcorporate"], eur["accountno"], eur["countrycode"] });
+        }
+
+        [Fact]
+        public void BankOpeningBalancesRunOneQueryADayEndingTheDayBefore()
+        {
+            SeedBankBalances();
+            using (Window window = new Window(new DateTime(2024, 3, 2), new DateTime(2024, 3, 3), Period))
+            {
+                window.Click("button15", "FC Data Import Completed !");
+            }
+            AssertBankBalances("Opening", "1320");
+        }
+
+        [Fact]
+        public void BankClosingBalancesRunOneQueryADayStartingTheDayAfter()
+        {
+            SeedBankBalances();
+            using (Window window = new Window(new DateTime(2024, 2, 29), new DateTime(2024, 3, 1), Period))
+            {
+                window.Click("button16", "FC Data Import Completed !");
+            }
+            AssertBankBalances("Closing", "8320");
+        }
+
+        [Fact]
+        public void MemoItemsWriteEveryBlockFromItsOwnAccountsAndTables()
+        {
+            DateTime before = First.AddDays(-5);
+            DateTime inRange = First.AddDays(1);
+            Voucher("000001", "002001001008001", "USD", before, 0, 100, 0, 28000);
+            Voucher("000001", "002001001008001", "USD", inRange, 0, 50, 0, 14000);
+            Voucher("000001", "001001002005001", "USD", before, 200, 0, 56000, 0);
+            Voucher("000001", "001001002005001", "USD", inRange, 0, 300, 0, 84000);
+            Voucher("000001", "002001001004002", "USD", before, 0, 40, 0, 11200);
+            Voucher("000001", "002001001008002", "USD", before, 0, 10, 0, 2800);
+            Voucher("000001", "001001002005002", "USD", before, 20, 0, 5600, 0);
+            Voucher("000001", "002001001004004", "USD", before, 0, 30, 0, 8400);
+            Voucher("000001", "003001001001001", "USD", before, 0, 3500, 0, 1000000);
+            UsdCustomerRate(before, 100, 280);
+            UsdCustomerRate(First.AddDays(-1), 100, 280);
+            Db.Execute("hqdb", "INSERT INTO applicationddtt VALUES ('DD-1', @p0, NULL, 0, 'EUR', 10, 300, 3000), ('DD-2', @p0, @p1, 0, 'EUR', 99, 300, 29700)", before, First.AddDays(-2));
+            Db.Execute("hqdb", "INSERT INTO fctransaction (fkbrcode, fkvno, createdate, status, dealingwith, transactiontype, fccode, fcqty, fcrate, futuredate, tom) VALUES " +
+                "('000001', 1, @p0, 0, 'Bank Dealing', 'Buy', 'USD', 60, 280, @p1, 'False'), ('000001', 2, @p0, 0, 'Bank Dealing', 'Sell', 'EUR', 70, 300, @p1, 'False'), " +
+                "('000001', 3, @p2, 0, 'Bank Dealing', 'Buy', 'GBP', 80, 350, @p3, 'True'), ('000001', 4, @p2, 0, 'Bank Dealing', 'Sell', 'USD', 90, 280, @p3, 'True')",
+                before, First.AddDays(10), First.AddDays(-1), First);
+            using (Window window = new Window(First, First.AddDays(5), Period))
+            {
+                window.Click("button17", "Memo Items Import Completed !");
+                Assert.Single(window.Messages);
+            }
+            DataTable rows = Written("dealingwith, transdate");
+            Assert.Equal(new[]
+            {
+                "Future Buy 03/15 USD 60 16800 60 3020",
+                "Future Sell 03/15 EUR 70 21000 75 3020",
+                "MG Advance Reserve 03/15 USD 10 2800 10 8510",
+                "MG Advice Payable 03/15 USD 30 8400 30 8540",
+                "MG Advice Receivable 03/15 USD 20 5600 20 8540",
+                "Paid Up Capital 03/15 USD 1000000 1000000 3500 8570",
+                "Pending DD/TT 03/15 EUR 10 3000 10.71 8560",
+                "TOM Buy 03/15 GBP 80 28000 100 3020",
+                "TOM Sell 03/15 USD 90 25200 90 3020",
+                "WU Advance Reserve 03/15 USD 100 28000 100 8510",
+                "WU Advance Reserve 03/16 USD 50 14000 50 8510",
+                "WU Advice Payable 03/15 USD 40 11200 40 8540",
+                "WU Advice Receivable 03/15 USD 200 56000 200 8540",
+                "WU Advice Receivable 03/16 USD 0 0 0 8540",
+            }, rows.Rows.Cast<DataRow>().Select(r => r["dealingwith"] + " " + ((DateTime)r["transdate"]).ToString("MM/dd") + " " + r["currencycode"] + " " + r["transactionamount"] + " " + r["ratepkrperfcy"] + " " + r["ratefcyperusd"] + " " + r["purposecode"]));
+            Assert.True(rows.Rows.Cast<DataRow>().All(r => (string)r["dateperiod"] == "15-Mar-2024" && (string)r["statementcode"] == "5"));
+        }
     }
 }
