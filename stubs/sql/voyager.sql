@@ -26,7 +26,7 @@ $$ LANGUAGE plpgsql STABLE;
 CREATE TABLE IF NOT EXISTS txnEntry (
     ID integer PRIMARY KEY,
     RepDate varchar(20),
-    Account varchar(20),
+    Account varchar(30),
     Source varchar(5),
     Direction varchar(1),
     SendPayIndicator varchar(1),
