@@ -119,11 +119,16 @@ namespace SBPReporting.Tests
                 }
                 else if (open != Form && dialogs.Add(open))
                 {
-                    if (OnDialog != null)
+                    // Run after this tick returns: a message box the dialog opens needs later ticks.
+                    Action<Form> onDialog = OnDialog;
+                    open.BeginInvoke((Action)(() =>
                     {
-                        OnDialog(open);
-                    }
-                    open.Close();
+                        if (onDialog != null)
+                        {
+                            onDialog(open);
+                        }
+                        open.Close();
+                    }));
                 }
             }
         }
