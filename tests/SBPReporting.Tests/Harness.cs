@@ -41,6 +41,13 @@ namespace SBPReporting.Tests
             }
         }
 
+        /// <summary>The DailyTransaction rows, each as its columns joined by " | " (NULLs left out).</summary>
+        public static string[] Written(string columns, string rest)
+        {
+            return Rows("sbpreporting", "SELECT concat_ws(' | ', " + columns + ") FROM dailytransaction " + rest)
+                .Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray();
+        }
+
         public static void Clear(string database, params string[] tables)
         {
             Execute(database, "TRUNCATE " + string.Join(", ", tables));

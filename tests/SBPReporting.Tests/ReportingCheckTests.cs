@@ -25,8 +25,7 @@ namespace SBPReporting.Tests
 
         private static string[] Written(string columns, string where = "true")
         {
-            return Db.Rows("sbpreporting", "SELECT concat_ws(' | ', " + columns + ") FROM dailytransaction WHERE " + where + " ORDER BY 1")
-                .Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray();
+            return Db.Written(columns, "WHERE " + where + " ORDER BY 1");
         }
 
         private static string[] Grid(Form dialog, params string[] columns)

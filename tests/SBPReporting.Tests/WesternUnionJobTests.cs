@@ -51,8 +51,7 @@ namespace SBPReporting.Tests
 
         private static string[] Written(string columns)
         {
-            return Db.Rows("sbpreporting", "SELECT concat_ws(' | ', " + columns + ") FROM dailytransaction ORDER BY statementcode, transdate, transactionamount")
-                .Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray();
+            return Db.Written(columns, "ORDER BY statementcode, transdate, transactionamount");
         }
 
         [Fact]
