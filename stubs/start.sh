@@ -11,8 +11,11 @@ root="$(dirname "$here")"
 grep -q 'sqlserver.example' /etc/hosts || echo '127.0.0.1 sqlserver.example dbserver.example oracledb.example' >> /etc/hosts
 
 # PostgreSQL: trust logins from 127.0.0.1, Debian's cluster on 127.0.0.1:5432.
+# The program keeps its connections open for its lifetime, so a test run leaves many behind.
 hba=/etc/postgresql/15/main/pg_hba.conf
 grep -q '^host all all 127.0.0.1/32 trust' "$hba" || sed -i '1i host all all 127.0.0.1/32 trust' "$hba"
+conf=/etc/postgresql/15/main/conf.d/stand-ins.conf
+[ -f "$conf" ] || { echo "max_connections = 500" > "$conf"; pg_ctlcluster 15 main stop 2> /dev/null || true; }
 if pg_lsclusters -h | grep -q '^15 *main .*online'; then
     pg_ctlcluster 15 main reload
 else

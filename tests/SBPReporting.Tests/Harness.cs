@@ -140,11 +140,17 @@ namespace SBPReporting.Tests
             }
         }
 
+        // The program closes its connections only by exiting; the test host lives on.
         public void Dispose()
         {
             timer.Stop();
             timer.Dispose();
             Form.Dispose();
+            foreach (string connection in new[] { "conSBPReporting", "conMG", "conWUN" })
+            {
+                Control<System.Data.SqlClient.SqlConnection>(connection).Close();
+            }
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
         }
     }
 }
