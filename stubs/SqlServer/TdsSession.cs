@@ -217,7 +217,7 @@ namespace SqlServerStandIn
                     }
                 }
             }
-            catch (Exception ex) when (ex is NpgsqlException || ex is InvalidOperationException || ex is ArgumentException)
+            catch (Exception ex)
             {
                 tokens.Error(ex.Message);
                 tokens.Done(0x02, 0, 0);
@@ -244,10 +244,6 @@ namespace SqlServerStandIn
                 else if (types[i] == typeof(int) || types[i] == typeof(short))
                 {
                     tokens.Bytes(0x26, 0x04);
-                }
-                else if (types[i] == typeof(long))
-                {
-                    tokens.Bytes(0x26, 0x08);
                 }
                 else
                 {
@@ -285,10 +281,6 @@ namespace SqlServerStandIn
                     {
                         DateTime date = (DateTime)value;
                         tokens.Bytes(0x08).UInt((uint)(date.Date - SqlEpoch).Days).UInt((uint)Math.Round(date.TimeOfDay.TotalMilliseconds * 0.3));
-                    }
-                    else if (types[i] == typeof(long))
-                    {
-                        tokens.Bytes(0x08).Bytes(BitConverter.GetBytes(Convert.ToInt64(value)));
                     }
                     else if (types[i] == typeof(int) || types[i] == typeof(short))
                     {
@@ -344,36 +336,17 @@ namespace SqlServerStandIn
                 {
                     case 0xE7:
                         position += 2 + 5;
-                        value = ReadNVarChar(BitConverter.ToUInt16(body, position - 7) == 0xFFFF);
-                        break;
-                    case 0x63:
-                        position += 4 + 5;
-                        int textLength = (int)BitConverter.ToUInt32(body, position);
-                        position += 4;
-                        value = textLength == -1 ? (object)DBNull.Value : Encoding.Unicode.GetString(body, position, textLength);
-                        position += Math.Max(textLength, 0);
+                        value = ReadNVarChar();
                         break;
                     case 0x6D:
                         position++;
                         value = body[position] == 0 ? (object)DBNull.Value : body[position] == 4 ? BitConverter.ToSingle(body, position + 1) : BitConverter.ToDouble(body, position + 1);
                         position += 1 + body[position];
                         break;
-                    case 0x6A:
                     case 0x6C:
                         byte scale = body[position + 2];
                         position += 3;
                         value = ReadDecimal(scale);
-                        break;
-                    case 0x26:
-                    case 0x68:
-                        position++;
-                        value = body[position] == 0 ? (object)DBNull.Value : body[position] == 8 ? BitConverter.ToInt64(body, position + 1) : body[position] == 4 ? BitConverter.ToInt32(body, position + 1) : (object)(int)body[position + 1];
-                        position += 1 + body[position];
-                        break;
-                    case 0x6F:
-                        position++;
-                        value = body[position] == 0 ? (object)DBNull.Value : SqlEpoch.AddDays(BitConverter.ToInt32(body, position + 1)).AddMilliseconds(BitConverter.ToUInt32(body, position + 5) / 0.3);
-                        position += 1 + body[position];
                         break;
                     default:
                         throw new InvalidOperationException("Parameter type 0x" + type.ToString("X2") + " is not served by the SQL Server stand-in");
@@ -386,33 +359,15 @@ namespace SqlServerStandIn
                 return parameter;
             }
 
-            private object ReadNVarChar(bool plp)
+            private object ReadNVarChar()
             {
-                if (!plp)
+                int length = UShort();
+                if (length == 0xFFFF)
                 {
-                    int length = UShort();
-                    if (length == 0xFFFF)
-                    {
-                        return DBNull.Value;
-                    }
-                    position += length;
-                    return Encoding.Unicode.GetString(body, position - length, length);
-                }
-                if (BitConverter.ToUInt64(body, position) == ulong.MaxValue)
-                {
-                    position += 8;
                     return DBNull.Value;
                 }
-                position += 8;
-                MemoryStream text = new MemoryStream();
-                int chunk;
-                while ((chunk = (int)BitConverter.ToUInt32(body, position)) != 0)
-                {
-                    text.Write(body, position + 4, chunk);
-                    position += 4 + chunk;
-                }
-                position += 4;
-                return Encoding.Unicode.GetString(text.ToArray());
+                position += length;
+                return Encoding.Unicode.GetString(body, position - length, length);
             }
 
             private object ReadDecimal(byte scale)
