@@ -81,21 +81,21 @@ namespace SBPReporting
         {
             InitializeComponent();
 
-            string conKey = "User ID=sa;Password=<password>;Initial Catalog=SBPReporting;Data Source=sqlserver.example,2433;Max Pool Size=200;Connect Timeout=1200";
+            string conKey = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReporting"].ConnectionString;
             conSBPReporting = new SqlConnection(conKey);
             conSBPReporting.Open();
 
-            string megramconKey = "User ID=sa;Password=<password>;Initial Catalog=MoneyGram;Data Source=sqlserver.example,2433;Max Pool Size=200;Connect Timeout=1200";
+            string megramconKey = System.Configuration.ConfigurationManager.ConnectionStrings["MoneyGram"].ConnectionString;
             conMG = new SqlConnection(megramconKey);
             conMG.Open();
 
-            string WUNSconKey = "User ID=sa;Password=<password>;Initial Catalog=Voyager;Data Source=sqlserver.example,1433;Max Pool Size=200;Connect Timeout=900";
+            string WUNSconKey = System.Configuration.ConfigurationManager.ConnectionStrings["Voyager"].ConnectionString;
             conWUN = new SqlConnection(WUNSconKey);
             conWUN.Open();
 
 
 
-            string ForexetConKey = "user id=<user>;password=<password>;Pooling=false;validate connection=true;data source=(DESCRIPTION=" + "(ADDRESS=(PROTOCOL=tcp)(HOST=oracledb.example)" + "(PORT=1521))(CONNECT_DATA=(SERVICE_NAME=hqdb)))";
+            string ForexetConKey = System.Configuration.ConfigurationManager.ConnectionStrings["Forexter"].ConnectionString;
             conForexter = new OracleConnection(ForexetConKey);
             conForexter.Open();
         }

@@ -26,7 +26,7 @@ namespace SBPReporting
         {
             InitializeComponent();
 
-            string strConncection = "User ID = sa;Password=<password>;Initial Catalog=SBPReporting;Data Source= dbserver.example,2433; Max Pool Size=200; Connect Timeout = 1200";
+            string strConncection = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReportingDialogs"].ConnectionString;
             conSBPReporting = new SqlConnection(strConncection);
             conSBPReporting.Open();
 
