@@ -102,7 +102,6 @@ namespace SBPReporting
             daWUN = new SqlDataAdapter(cmdWUN);
             dsWUN = new DataSet();
             daWUN.Fill(dsWUN);
-            cmdWUN.ExecuteNonQuery();
 
             // Both inserts share the reporting connection. No transaction is opened, so each
             // ExecuteNonQuery stands on its own.
@@ -242,9 +241,9 @@ namespace SBPReporting
         }
 
         /// <summary>
-        /// This runs once DoWork ends, whether it finished or threw. e.Error is not read, so the
-        /// completion message appears in both cases. The process exits afterwards, so each launch
-        /// performs exactly one import.
+        /// This runs once DoWork ends, whether it finished or threw. When it threw, e.Error's
+        /// message is shown instead of the completion message. The process exits afterwards, so
+        /// each launch performs exactly one import.
         /// </summary>
         private void WUIBCommBackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -252,7 +251,7 @@ namespace SBPReporting
             // workers. Only one worker can run at a time without overwriting another's command
             // text and dataset.
             dsWUN.Clear();
-            MessageBox.Show("WU IB Comm Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "WU IB Comm Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
             Application.Exit();
@@ -325,7 +324,6 @@ namespace SBPReporting
             daWUN = new SqlDataAdapter(cmdWUN);
             dsWUN = new DataSet();
             daWUN.Fill(dsWUN);
-            cmdWUN.ExecuteNonQuery();
 
 
            
@@ -401,15 +399,18 @@ namespace SBPReporting
                     
                 }
 
-                // Removes the last row's parameters, because the aggregate text takes none.
+                // Removes the last row's parameters, because the aggregate text takes only the
+                // picked range.
                 cmdSBPReporting.Parameters.Clear();
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
                 // The columns are deliberately crossed. TransactionAmount and RateFCYPerUSD both
                 // become sums of the stored RateFCYPerUSD, which is the USD principal.
                 // RatePKRPerFCY becomes the sum of the stored TransactionAmount, which is the PKR
                 // principal. For example, two rows on one day with 100000 and 50000 PKR and 600
                 // and 300 USD give TransactionAmount 900, RatePKRPerFCY 150000 and RateFCYPerUSD
-                // 900. The WHERE clause has no date or DatePeriod condition, so every matching row
-                // in the table feeds the totals, including rows from earlier runs.
+                // 900. Only rows dated within the picked range feed the totals, so rows that
+                // earlier runs stored for other days stay out.
                 cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (" +
                            "DatePeriod," +
                            "DealingWith," +
@@ -457,7 +458,7 @@ namespace SBPReporting
                            " 'WU' as RoutingChannel, " +
                            " 'US' as SwiftCode " +
                            " from dailytransaction where StatementCode = '1' and purposecode = '8888' and CustomerTypeCode = 'IND' and RoutingChannel = 'WU' " +
-                           " group by TransDate order by TransDate";
+                           " and TransDate between @FromDate and @ToDate group by TransDate order by TransDate";
                 // A failure here loses only the totals. The per-transaction rows inserted above
                 // remain.
                 try
@@ -476,13 +477,13 @@ namespace SBPReporting
         }
 
         /// <summary>
-        /// This shows the completion message even if DoWork threw, then exits the process.
+        /// This shows the completion message, or DoWork's error if it threw, then exits the process.
         /// </summary>
         private void WUOBBackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
             dsWUN.Clear();
-            MessageBox.Show("WU OB  Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "WU OB  Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
             Application.Exit();
@@ -554,7 +555,6 @@ namespace SBPReporting
             daWUN = new SqlDataAdapter(cmdWUN);
             dsWUN = new DataSet();
             daWUN.Fill(dsWUN);
-            cmdWUN.ExecuteNonQuery();
 
             
             cmdSBPReporting2.Connection = conSBPReporting;
@@ -681,12 +681,12 @@ namespace SBPReporting
         }
 
         /// <summary>
-        /// This shows the completion message even if DoWork threw, then exits the process.
+        /// This shows the completion message, or DoWork's error if it threw, then exits the process.
         /// </summary>
         private void WUOBCommBackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsWUN.Clear();
-            MessageBox.Show("WU OB Comm Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "WU OB Comm Data Import Completed !" : e.Error.Message);
             
             pictureBox1.Visible = false;
             Application.Exit();

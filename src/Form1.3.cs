@@ -21,9 +21,9 @@ namespace SBPReporting
         /// </summary>
         private void FCBackGroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The second and third SELECTs read the same bank and card deals and differ only in
-            // PurposeCode, 2110 versus 3520. Because UNION ALL keeps both, every such deal is
-            // copied twice. The first SELECT covers customer, exchange company and I.B.T deals.
+            // The second and third SELECTs read the bank and card deals: buys with PurposeCode
+            // 2110 and sells with 3520. The first SELECT covers customer, exchange company and
+            // I.B.T deals.
             cmdForexter.CommandText = "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH,  TRANSACTIONTYPE,   (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  " +
                   "case when dealingwith = 'Customer Dealing' then equsd else CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)   End END " +
                   " AS RateFCYPerUSD,  replace(ID_PASSPORTNO, '-', '') AS CustomerCNIC,  " +
@@ -83,7 +83,7 @@ namespace SBPReporting
               "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
                   " End AS RateFCYPerUSD,   CASE WHEN replace(BANK_EXCCO, '''', '') = 'Habib Metro Ltd' THEN '64'  " +
                   " WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '14'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '60'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '86'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '69'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '17'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '67'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '53'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '66'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '89'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '23'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '62'  ELSE '0'  END AS CustomerCNIC,  '' as CUSTOMERNAME,  '' as ADDRESS,   replace(BANK_EXCCO, '''', '') AS CorporateCustomerName,  CASE WHEN replace(BANK_EXCCO,'''','') = 'Habib Metro Ltd' THEN '245' 	WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '138'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '83'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '103'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '27'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '678'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '735'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '620'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '768'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '10'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '355'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '56'  ELSE '0' END AS CorporateBranchName,  CONTRABRANCH as CounterPartyCode,  '4' as StatementCode,  '2110' as PurposeCode,  'B' as TransactionTypeCode,  'AD' as CustomerTypeCode, " +
-              " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId, ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and A.status = 0" +
+              " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId, ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and A.status = 0 and TRANSACTIONTYPE = 'Buy'" +
               " and vm.vdate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "'" +
 
 
@@ -93,7 +93,7 @@ namespace SBPReporting
               "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
                   " End AS RateFCYPerUSD,   CASE WHEN replace(BANK_EXCCO, '''', '') = 'Habib Metro Ltd' THEN '64'  " +
                   " WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '14'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '60'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '86'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '69'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '17'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '67'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '53'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '66'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '89'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '23'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '62'  ELSE '0'  END AS CustomerCNIC,  '' as CUSTOMERNAME,  '' as ADDRESS,  replace(BANK_EXCCO, '''', '') AS CorporateCustomerName,  CASE WHEN replace(BANK_EXCCO,'''','') = 'Habib Metro Ltd' THEN '245' 	WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '138'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '83'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '103'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '27'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '678'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '735'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '620'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '768'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '10'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '355'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '56'  ELSE '0' END AS CorporateBranchName,  CONTRABRANCH as CounterPartyCode,  '4' as StatementCode,  '3520' as PurposeCode,  'B' as TransactionTypeCode, 'AD' as CustomerTypeCode, " +
-              " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId,  ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and " +
+              " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId,  ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and TRANSACTIONTYPE = 'Sell' and " +
               " A.status = 0 and vm.vdate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "'";
 
 
@@ -112,9 +112,6 @@ namespace SBPReporting
             {
                 System.Windows.Forms.MessageBox.Show(exc.Message);
             }
-            // The SELECT runs a second time here, and its result is discarded. An Oracle error
-            // from this call is not caught.
-            cmdForexter.ExecuteNonQuery();
 
 
 
@@ -143,7 +140,7 @@ namespace SBPReporting
                     cmdSBPReporting.Parameters.AddWithValue("@CurrencyCode", dr["CurrencyCode"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@TransactionAmount", Convert.ToDouble(dr["TransactionAmount"].ToString()));
                     cmdSBPReporting.Parameters.AddWithValue("@RatePKRPerFCY", Convert.ToDouble(dr["RatePKRPerFCY"].ToString()));
-                    cmdSBPReporting.Parameters.AddWithValue("@RateFCYPerUSD", Convert.ToDouble(dr["RateFCYPerUSD"].ToString()));
+                    cmdSBPReporting.Parameters.AddWithValue("@RateFCYPerUSD", ToDoubleOrZero(dr["RateFCYPerUSD"]));
                     cmdSBPReporting.Parameters.AddWithValue("@CustomerCNIC", dr["CustomerCNIC"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@CustomerName", dr["CustomerName"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@Address", dr["Address"].ToString());
@@ -186,13 +183,13 @@ namespace SBPReporting
 
 
         /// <summary>
-        /// This handler runs on the UI thread. It does not read e.Error, so the completion message
-        /// appears even when DoWork threw.
+        /// This handler runs on the UI thread. When DoWork threw, it shows e.Error's message instead
+        /// of the completion message.
         /// </summary>
         private void FCBackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsForexter.Clear();
-            System.Windows.Forms.MessageBox.Show("FC Data Import Completed !");
+            System.Windows.Forms.MessageBox.Show(e.Error == null ? "FC Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
         }
@@ -206,10 +203,10 @@ namespace SBPReporting
 
         private void button4_Click(object sender, EventArgs e)
         {
-            // This returns one row per statement 4 transaction in the range whose branch, currency
-            // and date have no purpose 1420 row. The rows are not distinct, so a key with five
-            // transactions returns five rows and gets five zero openings below.
-            cmdSBPReporting.CommandText = "select branchcode,statementcode,currencycode,transdate,opening,closing from (" +
+            // This returns one row per branch, currency and date of the range's statement 4
+            // transactions that have no purpose 1420 row, so each such key gets one zero opening
+            // below however many transactions it has.
+            cmdSBPReporting.CommandText = "select distinct branchcode,statementcode,currencycode,transdate,opening,closing from (" +
                 " select branchcode, statementcode, currencycode, transdate, " +
                  " (select transactionamount from dailytransaction where purposecode = 1420 and currencycode = A.currencycode and statementcode = a.statementcode and branchcode = a.branchcode and transdate = a.transdate ) as Opening" +
                  " ,   (select transactionamount from dailytransaction where purposecode = 8420 and currencycode = A.currencycode and statementcode = a.statementcode and transdate = a.transdate and branchcode = a.branchcode) as closing" +
@@ -224,7 +221,6 @@ namespace SBPReporting
             daSBPReporting = new SqlDataAdapter(cmdSBPReporting);
             dsSBPReporting = new DataSet();
             daSBPReporting.Fill(dsSBPReporting, "OpeningClosingNull");
-            cmdSBPReporting.ExecuteNonQuery();
 
             if (dsSBPReporting.Tables["OpeningClosingNull"].Rows.Count >= 1)
             {
@@ -278,9 +274,9 @@ namespace SBPReporting
         private void button9_Click(object sender, EventArgs e)
         {
             // A key is flagged when it has no opening or its closing is below zero. A missing
-            // closing is not flagged, because NULL < 0 is not true. Rows come one per transaction,
-            // so a key can repeat in the dialog.
-            cmdSBPReporting.CommandText = "select  DatePeriod,branchcode,statementcode,currencycode,transdate,opening,closing " +
+            // closing is not flagged, because NULL < 0 is not true. Each flagged key is listed
+            // once, however many transactions it has, so posting gives it one zero opening.
+            cmdSBPReporting.CommandText = "select distinct DatePeriod,branchcode,statementcode,currencycode,transdate,opening,closing " +
                     " from ( " +
                     "  select DatePeriod, branchcode, statementcode, currencycode, transdate, " +
                     "  (select transactionamount from dailytransaction where purposecode = 1420 and currencycode = A.currencycode and statementcode = a.statementcode and branchcode = a.branchcode and transdate = a.transdate) as Opening" +
@@ -295,7 +291,6 @@ namespace SBPReporting
             daSBPReporting = new SqlDataAdapter(cmdSBPReporting);
             dsSBPReporting = new DataSet();
             daSBPReporting.Fill(dsSBPReporting, "DailyOpeningClosing");
-            cmdSBPReporting.ExecuteNonQuery();
 
             if (dsSBPReporting.Tables["DailyOpeningClosing"].Rows.Count >= 1)
             {
@@ -323,7 +318,7 @@ namespace SBPReporting
         private void MGIBBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsMG.Clear();
-            System.Windows.Forms.MessageBox.Show("MG IB Data Import Completed !");
+            System.Windows.Forms.MessageBox.Show(e.Error == null ? "MG IB Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
         }
@@ -331,7 +326,7 @@ namespace SBPReporting
         private void MGIBCommBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsMG.Clear();
-            System.Windows.Forms.MessageBox.Show("MG IB Comm Data Import Completed !");
+            System.Windows.Forms.MessageBox.Show(e.Error == null ? "MG IB Comm Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
         }
@@ -339,14 +334,14 @@ namespace SBPReporting
         private void MGOBBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsMG.Clear();
-            System.Windows.Forms.MessageBox.Show("MG OB Data Import Completed !");
+            System.Windows.Forms.MessageBox.Show(e.Error == null ? "MG OB Data Import Completed !" : e.Error.Message);
             pictureBox1.Visible = false;
         }
 
         private void MGOBCommBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsMG.Clear();
-            System.Windows.Forms.MessageBox.Show("MG OB Comm Data Import Completed !");
+            System.Windows.Forms.MessageBox.Show(e.Error == null ? "MG OB Comm Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
         }
@@ -376,9 +371,6 @@ namespace SBPReporting
             daMG = new SqlDataAdapter(cmdMG);
             dsMG = new DataSet();
             daMG.Fill(dsMG);
-            // The MG SELECT runs a second time here, and its result is discarded. An error from
-            // this call is not caught.
-            cmdMG.ExecuteNonQuery();
 
             cmdSBPReporting2.Connection = conSBPReporting;
             cmdSBPReporting.Connection = conSBPReporting;
@@ -386,8 +378,7 @@ namespace SBPReporting
 
 
 
-            // With no received transfers in the range, the roll-up is skipped as well, even if
-            // older 9999 rows are waiting.
+            // With no received transfers in the range, the roll-up is skipped as well.
             if (dsMG.Tables[0].Rows.Count >= 1)
             {
                 foreach (DataRow dr in dsMG.Tables[0].Rows)
@@ -432,17 +423,18 @@ namespace SBPReporting
                     }
                 }
                 cmdSBPReporting.Parameters.Clear();
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
 
 
 
-                // Every PurposeCode 9999 row in DailyTransaction is rolled up, not just this
-                // run's. Each TransDate, BranchCode and DatePeriod gets one statement 2, purpose
-                // 2110 USD row. Importing again aggregates earlier 9999 rows once more and adds
-                // another summary for them. Summary rows carry 2110, so they never feed a later
-                // roll-up.
+                // The inbound PurposeCode 9999 rows of the picked range are rolled up, so rows of
+                // other days and the other imports' 9999 rows stay out. Each TransDate, BranchCode
+                // and DatePeriod gets one statement 2, purpose 2110 USD row. Summary rows carry
+                // 2110, so they never feed a later roll-up.
                 cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode) " +
                     "select dateperiod, 'InBond MG Trans BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(RateFCYPerUSD) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName, " +
-                    "'' as CounterPartyCode, '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 " +
+                    "'' as CounterPartyCode, '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 and dealingwith = 'InBond MG' and TransDate between @FromDate and @ToDate " +
                     "group by TransDate,BranchCode,dateperiod ";
                 try
                 {

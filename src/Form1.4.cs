@@ -13,8 +13,8 @@ namespace SBPReporting
     {
         /// <summary>
         /// Inbound commission: one row per branch, day and reference number (TransType REC, origin
-        /// other than PAK) goes into DailyTransaction. Summary rows built from purpose code 9999
-        /// rows follow.
+        /// other than PAK) goes into DailyTransaction. Summary rows built from those rows
+        /// follow.
         /// </summary>
         private void MGIBCommBackgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -33,7 +33,6 @@ namespace SBPReporting
             // Fill opens conMG if it is closed and closes it again afterwards; an already open
             // connection is left open.
             daMG.Fill(dsMG);
-            cmdMG.ExecuteNonQuery();
             cmdSBPReporting2.Connection = conSBPReporting;
             cmdSBPReporting.Connection = conSBPReporting;
             cmdSBPReporting.CommandTimeout = 2000;
@@ -88,12 +87,13 @@ namespace SBPReporting
                     }
                 }
                 cmdSBPReporting.Parameters.Clear();
-                // Runs after the loop so the rows just inserted are included. It reads every
-                // purpose code 9999 row in DailyTransaction, with one summary row per TransDate,
-                // BranchCode and DatePeriod. TransactionAmount and RateFCYPerUSD are both the sum
-                // of RateFCYPerUSD. The rows inserted above carry purpose code 2270 and are not
-                // part of this sum.
-                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'InBond Commission MG BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(RateFCYPerUSD) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 group by TransDate,BranchCode,dateperiod ";
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
+                // Runs after the loop so the rows just inserted are included. It reads this
+                // import's purpose code 2270 rows of the picked range, with one summary row per
+                // TransDate, BranchCode and DatePeriod. TransactionAmount and RateFCYPerUSD are
+                // both the sum of the commission in TransactionAmount.
+                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'InBond Commission MG BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(TransactionAmount) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(TransactionAmount) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 2270 and dealingwith = 'InBond Commission MG' and TransDate between @FromDate and @ToDate group by TransDate,BranchCode,dateperiod ";
                 try
                 {
                     cmdSBPReporting.ExecuteNonQuery();
@@ -123,7 +123,6 @@ namespace SBPReporting
             daMG = new SqlDataAdapter(cmdMG);
             dsMG = new DataSet();
             daMG.Fill(dsMG);
-            cmdMG.ExecuteNonQuery();           
             cmdSBPReporting2.Connection = conSBPReporting;
             cmdSBPReporting.Connection = conSBPReporting;
             cmdSBPReporting.CommandTimeout = 2000;
@@ -169,10 +168,12 @@ namespace SBPReporting
                     }
                 }
                 cmdSBPReporting.Parameters.Clear();
-                // Sums RateFCYPerUSD, which for the rows above is PrincipalUSD. Two transfers of
-                // 100 and 250 USD at one branch on one day give one summary row with
-                // TransactionAmount 350.
-                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'OutBond MG Trans BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(RateFCYPerUSD) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '3110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 group by TransDate,BranchCode,dateperiod ";
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
+                // Sums RateFCYPerUSD, which for the rows above is PrincipalUSD, over this import's
+                // rows of the picked range. Two transfers of 100 and 250 USD at one branch on one
+                // day give one summary row with TransactionAmount 350.
+                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'OutBond MG Trans BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(RateFCYPerUSD) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '3110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 and dealingwith = 'OutBond MG' and TransDate between @FromDate and @ToDate group by TransDate,BranchCode,dateperiod ";
                 try
                 {
                     cmdSBPReporting.ExecuteNonQuery();
@@ -200,7 +201,6 @@ namespace SBPReporting
             daMG = new SqlDataAdapter(cmdMG);
             dsMG = new DataSet();
             daMG.Fill(dsMG);
-            cmdMG.ExecuteNonQuery();
             cmdSBPReporting2.Connection = conSBPReporting;
             cmdSBPReporting.Connection = conSBPReporting;
             cmdSBPReporting.CommandTimeout = 2000;
@@ -244,9 +244,11 @@ namespace SBPReporting
                     }
                 }
                 cmdSBPReporting.Parameters.Clear();
-                // Same source rows and grouping as the outbound-transfer summary; only the
-                // DealingWith label differs.
-                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'OutBond Commission MG BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(RateFCYPerUSD) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '3110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 9999 group by TransDate,BranchCode,dateperiod ";
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
+                // Same grouping as the inbound commission summary, over this import's purpose code
+                // 2270 rows of the picked range.
+                cmdSBPReporting.CommandText = "INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode)  select dateperiod, 'OutBond Commission MG BF To HO' as dealingwith, 'Sell' as TransactionType, TransDate, BranchCode, 'USD' as CurrencyCode, sum(TransactionAmount) as TransactionAmount, sum(RatePKRPerFCY) as RatePKRPerFCY, sum(TransactionAmount) as RateFCYPerUSD, '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName,  '' as CounterPartyCode, '2' as StatementCode, '3110' as PurposeCode, 'M' as TransactionType, '' as CustomerTypeCode, '' as DealTicketID, 'MG' as RoutingChannel, 'USA' as SwiftCode from dailytransaction where purposecode = 2270 and dealingwith = 'OutBond Commission MG' and TransDate between @FromDate and @ToDate group by TransDate,BranchCode,dateperiod ";
                 try
                 {
                     cmdSBPReporting.ExecuteNonQuery();
@@ -292,7 +294,7 @@ namespace SBPReporting
                 cmdForexter.Connection = conForexter;
                 daForexter = new OracleDataAdapter(cmdForexter);
                 dsForexter = new DataSet();
-                // A failed fill shows its message and does not stop the method.
+                // A failed fill shows its message, and the loop goes on with the next day.
                 try
                 {
                     daForexter.Fill(dsForexter);
@@ -300,8 +302,8 @@ namespace SBPReporting
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
+                    continue;
                 }
-                cmdForexter.ExecuteNonQuery();
                 if (dsForexter.Tables[0].Rows.Count >= 1)
                 {
                     foreach (DataRow rw in dsForexter.Tables[0].Rows)
@@ -369,8 +371,7 @@ namespace SBPReporting
         }
 
         /// <summary>
-        /// RunWorkerAsync throws InvalidOperationException if BankOpeningBalance is still running,
-        /// so a second click during an import fails. The busy picture is hidden in the completion
+        /// The busy picture, which disables the buttons while it shows, is hidden in the completion
         /// handler.
         /// </summary>
         private void button15_Click(object sender, EventArgs e)
@@ -381,19 +382,18 @@ namespace SBPReporting
 
         /// <summary>
         /// Runs after DoWork returns, also when DoWork ended by an exception, which is passed in
-        /// e.Error; the completion message appears either way.
+        /// e.Error; its message then appears instead of the completion message.
         /// </summary>
         private void BankOpeningBalance_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsForexter.Clear();
-            MessageBox.Show("FC Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "FC Data Import Completed !" : e.Error.Message);
 
             pictureBox1.Visible = false;
         }
 
         /// <summary>
-        /// Same busy-picture pattern as the opening-balance button. A click while
-        /// BankClosingBalance is running throws InvalidOperationException.
+        /// Same busy-picture pattern as the opening-balance button.
         /// </summary>
         private void button16_Click(object sender, EventArgs e)
         {

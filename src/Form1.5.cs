@@ -50,9 +50,10 @@ namespace SBPReporting
                 }
                 catch (Exception exception)
                 {
+                    // The day's failure is shown, and the loop goes on with the next day.
                     MessageBox.Show(exception.Message);
+                    continue;
                 }
-                this.cmdForexter.ExecuteNonQuery();
                 if (this.dsForexter.Tables[0].Rows.Count >= 1)
                 {
                     foreach (DataRow row in this.dsForexter.Tables[0].Rows)
@@ -100,7 +101,7 @@ namespace SBPReporting
         private void BankClosingBalance_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             this.dsForexter.Clear();
-            MessageBox.Show("FC Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "FC Data Import Completed !" : e.Error.Message);
             this.pictureBox1.Visible = false;
         }
 
@@ -121,7 +122,6 @@ namespace SBPReporting
             this.daSBPReporting = new SqlDataAdapter(this.cmdSBPReporting);
             this.dsSBPReporting = new DataSet();
             this.daSBPReporting.Fill(this.dsSBPReporting, "DailyOpeningClosingDiff");
-            this.cmdSBPReporting.ExecuteNonQuery();
             // An empty result means every group reconciles.
             if (this.dsSBPReporting.Tables["DailyOpeningClosingDiff"].Rows.Count >= 1)
             {
@@ -162,17 +162,22 @@ namespace SBPReporting
             }
             catch (Exception exception)
             {
+                // The cleanup stops here: the steps below need the rate.
                 MessageBox.Show(exception.Message);
+                return;
             }
-            this.cmdForexter.ExecuteNonQuery();
             if (this.dsForexter.Tables[0].Rows.Count >= 1)
             {
-                RateOfUSD = Convert.ToDouble(this.dsForexter.Tables[0].Rows[0]["USDRATE"].ToString());
+                RateOfUSD = ToDoubleOrZero(this.dsForexter.Tables[0].Rows[0]["USDRATE"]);
             }
             // Applies only to opening and closing rows in non-USD currencies. The stored value is
-            // amount times PKR rate over the USD rate, e.g. 10,000 x 300 / 280 = 10,714.29.
-            this.cmdSBPReporting2.CommandText = "update dailytransaction set  RateFCYPerUSD = ((TransactionAmount * RatePKRPerFCY) / " + RateOfUSD.ToString() + ") where statementcode='4' and purposecode in ('1420','8420') and currencycode not in ('USD') ";
-            this.cmdSBPReporting2.ExecuteNonQuery();
+            // amount times PKR rate over the USD rate, e.g. 10,000 x 300 / 280 = 10,714.29. With
+            // no USD sell on the first picked date there is no rate, and the rates stay as imported.
+            if (RateOfUSD != 0)
+            {
+                this.cmdSBPReporting2.CommandText = "update dailytransaction set  RateFCYPerUSD = ((TransactionAmount * RatePKRPerFCY) / " + RateOfUSD.ToString() + ") where statementcode='4' and purposecode in ('1420','8420') and currencycode not in ('USD') ";
+                this.cmdSBPReporting2.ExecuteNonQuery();
+            }
             // Finds date, branch and currency groups on the first picked date whose four sums add
             // up to 0. The sums are added here, not netted as in the reconciliation check.
             this.cmdSBPReporting.CommandText = " select TransDate , BranchCode,CurrencyCode , opening+purchase+sales+closing as Total from (  select a.[TransDate], a.[BranchCode], a.[CurrencyCode], sum(a.opening) as Opening, sum(a.Purchase) Purchase, sum(a.sales) Sales, sum(a.closing) Closing  from (  select[TransDate], [BranchCode], [CurrencyCode], sum([TransactionAmount]) as Opening, 0 as Purchase, 0 as Sales, 0 as Closing from DailyTransaction where [StatementCode] = 4 and[PurposeCode] = '1420' and[TransDate] = '" + Convert.ToDateTime(this.dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' group by[TransDate], [BranchCode], [CurrencyCode]  union all  select[TransDate], [BranchCode], [CurrencyCode], 0 as Opening, sum([TransactionAmount]) as Purchase,0 as Sales,0 as Closing from DailyTransaction where [StatementCode] = 4 and[PurposeCode] in ('2411', '2250', '2350', '2470', '2550', '2510', '2110', '2540') and[TransDate] = '" + Convert.ToDateTime(this.dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' group by[TransDate], [BranchCode], [CurrencyCode]  union all  select[TransDate] , [BranchCode] , [CurrencyCode],0 as Opening,0 as Purchase,sum([TransactionAmount]) as Sales,0 as Closing from DailyTransaction where [StatementCode] = 4 and[PurposeCode] in ('3230', '3250', '3420', '3510', '3530', '3550', '3410', '3350', '3110', '3520') and[TransDate] = '" + Convert.ToDateTime(this.dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' group by[TransDate], [BranchCode], [CurrencyCode]  union all  select[TransDate] , [BranchCode] , [CurrencyCode],0 as Opening,0 as Purchase,0 as Sales,sum([TransactionAmount]) as Closing from DailyTransaction where [StatementCode] = 4 and[PurposeCode] = '8420' and[TransDate] = '" + Convert.ToDateTime(this.dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' group by[TransDate], [BranchCode], [CurrencyCode] ) a   group by[TransDate] , [BranchCode] , [CurrencyCode] ) b where opening + purchase + sales + closing = 0 ";
@@ -180,11 +185,10 @@ namespace SBPReporting
             this.daSBPReporting = new SqlDataAdapter(this.cmdSBPReporting);
             this.dsSBPReporting = new DataSet();
             this.daSBPReporting.Fill(this.dsSBPReporting);
-            this.cmdSBPReporting.ExecuteNonQuery();
             if (this.dsSBPReporting.Tables[0].Rows.Count >= 1)
             {
-                // Deletes the opening and closing rows of each such branch and currency. The
-                // deletes carry no date filter, so rows on every date for that pair are removed.
+                // Deletes the opening and closing rows of each such branch and currency on that
+                // date; the pair's rows on other dates stay.
                 foreach (DataRow row in this.dsSBPReporting.Tables[0].Rows)
                 {
                     // The same command is reused for both deletes, so the parameters are rebuilt
@@ -192,9 +196,10 @@ namespace SBPReporting
                     this.cmdSBPReporting2.Parameters.Clear();
                     this.cmdSBPReporting2.Parameters.AddWithValue("@BranchCode", row["BranchCode"].ToString());
                     this.cmdSBPReporting2.Parameters.AddWithValue("@CurrencyCode", row["CurrencyCode"].ToString());
-                    this.cmdSBPReporting2.CommandText = "Delete from dailytransaction where statementcode='4' and purposecode='1420' and branchcode = @BranchCode and CurrencyCode = @CurrencyCode";
+                    this.cmdSBPReporting2.Parameters.AddWithValue("@TransDate", row["TransDate"].ToString());
+                    this.cmdSBPReporting2.CommandText = "Delete from dailytransaction where statementcode='4' and purposecode='1420' and branchcode = @BranchCode and CurrencyCode = @CurrencyCode and TransDate = @TransDate";
                     this.cmdSBPReporting2.ExecuteNonQuery();
-                    this.cmdSBPReporting2.CommandText = "Delete from dailytransaction where statementcode='4' and purposecode='8420' and branchcode = @BranchCode and CurrencyCode = @CurrencyCode";
+                    this.cmdSBPReporting2.CommandText = "Delete from dailytransaction where statementcode='4' and purposecode='8420' and branchcode = @BranchCode and CurrencyCode = @CurrencyCode and TransDate = @TransDate";
                     this.cmdSBPReporting2.ExecuteNonQuery();
                 }
                 this.cmdSBPReporting2.Parameters.Clear();
@@ -253,8 +258,8 @@ namespace SBPReporting
         }
 
         /// <summary>
-        /// Shows the busy image and starts the worker. RunWorkerAsync throws
-        /// InvalidOperationException if that worker is still running.
+        /// Shows the busy image, which disables the buttons until the worker ends, and starts the
+        /// worker.
         /// </summary>
         private void button10_Click(object sender, EventArgs e)
         {

@@ -286,7 +286,6 @@ namespace SBPReporting
             // union lands in Tables[0].
             daForexter.Fill(dsForexter);
 
-            cmdForexter.ExecuteNonQuery();
             // conSBPReporting must already be open, since nothing here opens it and
             // SqlCommand.ExecuteNonQuery throws on a closed connection.
             cmdSBPReporting.Connection = conSBPReporting;
@@ -319,11 +318,11 @@ namespace SBPReporting
                     cmdSBPReporting.Parameters.AddWithValue("@BranchCode", r["BranchCode"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@CurrencyCode", r["CurrencyCode"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@TransactionAmount",
-                        Convert.ToDouble(r["TransactionAmount"].ToString()));
+                        ToDoubleOrZero(r["TransactionAmount"]));
                     cmdSBPReporting.Parameters.AddWithValue("@RatePKRPerFCY",
-                        Convert.ToDouble(r["RatePKRPerFCY"].ToString()));
+                        ToDoubleOrZero(r["RatePKRPerFCY"]));
                     cmdSBPReporting.Parameters.AddWithValue("@RateFCYPerUSD",
-                        Convert.ToDouble(r["RateFCYPerUSD"].ToString()));
+                        ToDoubleOrZero(r["RateFCYPerUSD"]));
                     cmdSBPReporting.Parameters.AddWithValue("@CustomerCNIC", r["CustomerCNIC"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@CustomerName", r["CustomerName"].ToString());
                     cmdSBPReporting.Parameters.AddWithValue("@Address", r["Address"].ToString());
@@ -363,7 +362,7 @@ namespace SBPReporting
         private void MemoItems_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsForexter.Clear();
-            MessageBox.Show("Memo Items Import Completed !");
+            MessageBox.Show(e.Error == null ? "Memo Items Import Completed !" : e.Error.Message);
             pictureBox1.Visible = false;
         }
     }

@@ -313,6 +313,7 @@ namespace SBPReporting
             this.pictureBox1.TabIndex = 23;
             this.pictureBox1.TabStop = false;
             this.pictureBox1.Visible = false;
+            this.pictureBox1.VisibleChanged += new System.EventHandler(this.pictureBox1_VisibleChanged);
             // 
             // WUIBBackGroundWorker
             // 

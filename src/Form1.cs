@@ -113,7 +113,7 @@ namespace SBPReporting
             cmdSBPReporting.Parameters.AddWithValue("@CurrencyCode", dr["CurrencyCode"].ToString());
             cmdSBPReporting.Parameters.AddWithValue("@TransactionAmount", Convert.ToDouble(dr["TransactionAmount"].ToString()));
             cmdSBPReporting.Parameters.AddWithValue("@RatePKRPerFCY", Convert.ToDouble(dr["RatePKRPerFCY"].ToString()));
-            cmdSBPReporting.Parameters.AddWithValue("@RateFCYPerUSD", Convert.ToDouble(dr["RateFCYPerUSD"].ToString()));
+            cmdSBPReporting.Parameters.AddWithValue("@RateFCYPerUSD", ToDoubleOrZero(dr["RateFCYPerUSD"]));
             cmdSBPReporting.Parameters.AddWithValue("@CustomerCNIC", dr["CustomerCNIC"].ToString());
             cmdSBPReporting.Parameters.AddWithValue("@CustomerName", dr["CustomerName"].ToString());
             cmdSBPReporting.Parameters.AddWithValue("@Address", dr["Address"].ToString());
@@ -132,6 +132,15 @@ namespace SBPReporting
             {
                 cmdSBPReporting.Parameters.AddWithValue("@SwiftCode", dr["SwiftCode"].ToString());
             }
+        }
+
+        /// <summary>
+        /// Parses a numeric column from its text as the imports do. NULL counts as 0: a rate is
+        /// NULL when the day has no USD customer deals, an amount when an account has no vouchers.
+        /// </summary>
+        private static double ToDoubleOrZero(object value)
+        {
+            return value == DBNull.Value ? 0 : Convert.ToDouble(value.ToString());
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -157,7 +166,6 @@ namespace SBPReporting
             daForexter = new OracleDataAdapter(cmdForexter);
             dsForexter = new DataSet();
             daForexter.Fill(dsForexter);
-            cmdForexter.ExecuteNonQuery();
 
             cmdSBPReporting.Connection = conSBPReporting;
             // The timeout is in seconds and applies to each row's insert.
@@ -204,7 +212,6 @@ namespace SBPReporting
             daForexter = new OracleDataAdapter(cmdForexter);
             dsForexter = new DataSet();
             daForexter.Fill(dsForexter);
-            cmdForexter.ExecuteNonQuery();
 
             cmdSBPReporting.Connection = conSBPReporting;
             cmdSBPReporting.CommandTimeout = 2000;
@@ -232,7 +239,7 @@ namespace SBPReporting
 
         /// <summary>
         /// The picture box serves as the busy indicator until the worker's completion handler hides
-        /// it. RunWorkerAsync throws InvalidOperationException if this worker is still busy.
+        /// it, and while it shows, the buttons are disabled.
         /// </summary>
         private void button3_Click(object sender, EventArgs e)
         {
@@ -242,7 +249,7 @@ namespace SBPReporting
 
         /// <summary>
         /// The picture box serves as the busy indicator until the worker's completion handler hides
-        /// it. RunWorkerAsync throws InvalidOperationException if this worker is still busy.
+        /// it, and while it shows, the buttons are disabled.
         /// </summary>
         private void button5_Click(object sender, EventArgs e)
         {
@@ -266,6 +273,21 @@ namespace SBPReporting
         {
             pictureBox1.Visible = true;
             WUOBCommBackGroundWorker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Every job shares the same commands and datasets, so while a worker runs (the busy
+        /// picture shows) no button can start another job.
+        /// </summary>
+        private void pictureBox1_VisibleChanged(object sender, EventArgs e)
+        {
+            foreach (Control control in Controls)
+            {
+                if (control is Button || control is GroupBox)
+                {
+                    control.Enabled = !pictureBox1.Visible;
+                }
+            }
         }
 
         /// <summary>
@@ -293,7 +315,6 @@ namespace SBPReporting
             daWUN = new SqlDataAdapter(cmdWUN);
             dsWUN = new DataSet();
             daWUN.Fill(dsWUN);
-            cmdWUN.ExecuteNonQuery();
 
             cmdSBPReporting2.Connection = conSBPReporting;
             cmdSBPReporting.Connection = conSBPReporting;
@@ -320,19 +341,22 @@ namespace SBPReporting
                     }
                 }
 
-                // This statement takes no parameters, so the values left over from the last row
-                // are removed first.
+                // The values left over from the last row are removed first; this statement takes
+                // only the picked range.
                 cmdSBPReporting.Parameters.Clear();
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
                 // This runs only after the per-row loop, because it reads back the payout rows
                 // just inserted. It selects them by the marker values the query above gives them
                 // (StatementCode '1', PurposeCode '9999', CustomerTypeCode 'IND', RoutingChannel
-                // 'WU') and writes one summary row per TransDate. No date filter is applied, so
-                // every stored row carrying those markers is summed. The columns cross over. The
-                // new TransactionAmount is the sum of RateFCYPerUSD, which holds the negated USD
-                // principal. The new RatePKRPerFCY is the sum of the PKR TransactionAmount. For
-                // example, two payouts on one day with -100 and -50 USD and -28000 and -14000 PKR
-                // give one row with TransactionAmount -150 and RatePKRPerFCY -42000.
-                cmdSBPReporting.CommandText = @"INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode) select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + @"' as DatePeriod, 'InBond WU Trans BF To HO' as DealingWith, 'Sell' as TransactionType, TransDate, 'APK190029' as BranchCode,   'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(TransactionAmount) as RatePKRPerFCY, sum(RateFCYPerUSD) as RatePKRPerUSD,  '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName, '' as CounterPartyCode,  '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionTypeCode, 'CE' as CustomerTypeCode, '' as DealTicketID, 'WU' as RoutingChannel,  'US' as SwiftCode from dailytransaction where StatementCode = '1' and purposecode = '9999' and CustomerTypeCode = 'IND' and RoutingChannel = 'WU'  group by TransDate order by TransDate";
+                // 'WU') and writes one summary row per TransDate. Only rows dated within the picked
+                // range are summed, so earlier runs' rows for other days stay out. The columns
+                // cross over. The new TransactionAmount is the sum of RateFCYPerUSD, which holds
+                // the negated USD principal. The new RatePKRPerFCY is the sum of the PKR
+                // TransactionAmount. For example, two payouts on one day with -100 and -50 USD and
+                // -28000 and -14000 PKR give one row with TransactionAmount -150 and RatePKRPerFCY
+                // -42000.
+                cmdSBPReporting.CommandText = @"INSERT INTO [SBPReporting].[dbo].[DailyTransaction] (DatePeriod,DealingWith,TRANSACTIONTYPE,TransDate,BranchCode,CurrencyCode,TransactionAmount,RatePKRPerFCY,RateFCYPerUSD,CustomerCNIC,CustomerName,Address,CorporateCustomerName,CorporateBranchName,CounterPartyCode,StatementCode,PurposeCode,TransactionTypeCode,CustomerTypeCode,DealTicketId,RoutingChannel,SwiftCode) select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + @"' as DatePeriod, 'InBond WU Trans BF To HO' as DealingWith, 'Sell' as TransactionType, TransDate, 'APK190029' as BranchCode,   'USD' as CurrencyCode, sum(RateFCYPerUSD) as TransactionAmount, sum(TransactionAmount) as RatePKRPerFCY, sum(RateFCYPerUSD) as RatePKRPerUSD,  '' as CustomerCNIC, '' as CustomerName, '' as Address, '' as CorporateCustomerName, '' as CorporateBranchName, '' as CounterPartyCode,  '2' as StatementCode, '2110' as PurposeCode, 'M' as TransactionTypeCode, 'CE' as CustomerTypeCode, '' as DealTicketID, 'WU' as RoutingChannel,  'US' as SwiftCode from dailytransaction where StatementCode = '1' and purposecode = '9999' and CustomerTypeCode = 'IND' and RoutingChannel = 'WU' and TransDate between @FromDate and @ToDate  group by TransDate order by TransDate";
 
 
 
@@ -353,7 +377,7 @@ namespace SBPReporting
         private void WUIBBackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             dsWUN.Clear();
-            MessageBox.Show("WU IB Data Import Completed !");
+            MessageBox.Show(e.Error == null ? "WU IB Data Import Completed !" : e.Error.Message);
             pictureBox1.Visible = false;
             // Finishing this import closes the application, so another import needs a fresh start.
             Application.Exit();

@@ -31,6 +31,8 @@ namespace SBPReporting
             string strConncection = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReportingDialogs"].ConnectionString;
             conSBPReporting = new SqlConnection(strConncection);
             conSBPReporting.Open();
+            // The connection is given back when the dialog closes.
+            FormClosed += delegate { conSBPReporting.Close(); };
 
             if(dtTemp.Rows.Count > 0)
             {
@@ -47,11 +49,13 @@ namespace SBPReporting
         {
             cmdSBPReporting.Connection = conSBPReporting;
 
+            bool failed = false;
             foreach (DataGridViewRow row in grdData.Rows)
             {
                 cmdSBPReporting.CommandText = "";
 
-                if (row.Cells["Opening"].Value == null || row.Cells["Opening"].Value == DBNull.Value || String.IsNullOrWhiteSpace(row.Cells["Opening"].Value.ToString()))
+                // The grid's blank line for a new row holds nothing to post.
+                if (!row.IsNewRow && (row.Cells["Opening"].Value == null || row.Cells["Opening"].Value == DBNull.Value || String.IsNullOrWhiteSpace(row.Cells["Opening"].Value.ToString())))
                 {
                     try
                     {
@@ -72,11 +76,16 @@ namespace SBPReporting
                         // Each row is inserted on its own with no transaction. A failed row is
                         // reported, rows already inserted stay, and the loop moves on.
                         MessageBox.Show("Error in Savning Opening Balance " + ex.Message);
+                        failed = true;
                     }
                 }
             }
 
-            MessageBox.Show("Data Uploaded Successfully");
+            // Success is claimed only when no row failed.
+            if (!failed)
+            {
+                MessageBox.Show("Data Uploaded Successfully");
+            }
 
         }
     }

@@ -29,6 +29,8 @@ namespace SBPReporting
             string strConncection = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReportingDialogs"].ConnectionString;
             conSBPReporting = new SqlConnection(strConncection);
             conSBPReporting.Open();
+            // The connection is given back when the dialog closes.
+            FormClosed += delegate { conSBPReporting.Close(); };
 
             if(dtTemp.Rows.Count > 0)
             {
@@ -46,6 +48,7 @@ namespace SBPReporting
             cmdSBPReporting.Connection = conSBPReporting;
             cmdSBPReporting2.Connection = conSBPReporting;
 
+            bool failed = false;
             foreach (DataGridViewRow row in grdData.Rows)
             {
                 cmdSBPReporting.CommandText = "";
@@ -70,7 +73,6 @@ namespace SBPReporting
                         daSBPReporting = new SqlDataAdapter(cmdSBPReporting2);
                         dsSBPReporting = new DataSet();
                         daSBPReporting.Fill(dsSBPReporting, "AverageRate");
-                        cmdSBPReporting2.ExecuteNonQuery();
 
                         cmdSBPReporting.Parameters.Clear();
                         // The sign of Diff picks the direction, and the stored amount is always
@@ -103,11 +105,16 @@ namespace SBPReporting
                         // Each row is inserted on its own with no transaction. A failed row is
                         // reported and the remaining rows still post.
                         MessageBox.Show("Error in Savning Opening Balance " + ex.Message);
+                        failed = true;
                     }
                 }
             }
 
-            MessageBox.Show("Data Uploaded Successfully");
+            // Success is claimed only when no row failed.
+            if (!failed)
+            {
+                MessageBox.Show("Data Uploaded Successfully");
+            }
 
         }
     }

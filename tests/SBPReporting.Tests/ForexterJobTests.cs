@@ -176,7 +176,7 @@ namespace SBPReporting.Tests
         }
 
         [Fact]
-        public void FcDealsWriteBankAndCardDealsTwiceAndRateThemAgainstTheDaysUsdAverage()
+        public void FcDealsWriteBankAndCardBuysAs2110AndSellsAs3520AndRateThemAgainstTheDaysUsdAverage()
         {
             UsdCustomerRate(First, 100, 279);
             UsdCustomerRate(First, 100, 281);
@@ -188,13 +188,12 @@ namespace SBPReporting.Tests
                 window.Click("button3", "FC Data Import Completed !");
             }
             DataTable rows = Written("transactionamount, purposecode");
-            Assert.Equal(5, rows.Rows.Count);
-            Assert.Equal(new[] { "2110", "3520", "2110", "3520" }, rows.Rows.Cast<DataRow>().Take(4).Select(r => (string)r["purposecode"]));
+            Assert.Equal(new[] { "2110", "3520", "3510" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["purposecode"]));
             DataRow bank = rows.Rows[0];
             Assert.Equal(new object[] { 1.071429, "64", "Habib Metro Ltd", "245", "B", "AD", "80" }, new[] { bank["ratefcyperusd"], bank["customercnic"], bank["corporatecustomername"], bank["corporatebranchname"], bank["transactiontypecode"], bank["customertypecode"], bank["dealticketid"] });
-            DataRow card = rows.Rows[2];
+            DataRow card = rows.Rows[1];
             Assert.Equal(new object[] { 1.0, "0", "0", "0" }, new[] { card["ratefcyperusd"], card["customercnic"], card["corporatebranchname"], card["dealticketid"] });
-            Assert.Equal(1.071429, rows.Rows[4]["ratefcyperusd"]);
+            Assert.Equal(1.071429, rows.Rows[2]["ratefcyperusd"]);
         }
 
         [Fact]
@@ -208,6 +207,41 @@ namespace SBPReporting.Tests
                 Assert.Contains(window.Messages, m => m.Contains("value too long"));
             }
             Assert.Equal(new object[] { "Fits" }, Written().Rows.Cast<DataRow>().Select(r => r["customername"]));
+        }
+
+        [Fact]
+        public void FcDealsThatFailToReadShowTheErrorInsteadOfCompletion()
+        {
+            UsdCustomerRate(First, 100, 280);
+            Deal(First, "Bank Dealing", "Buy", "EUR", 0, 300, bank: "Habib Metro Ltd");
+            using (Window window = new Window(First, First, Period))
+            {
+                window.Control<System.Windows.Forms.Button>("button3").PerformClick();
+                window.Wait(() => window.Messages.Count == 2, "the failure");
+                Assert.Contains(window.Messages, m => m.Contains("division by zero"));
+                Assert.DoesNotContain("FC Data Import Completed !", window.Messages);
+            }
+        }
+
+        // No USD customer deal on the day and no vouchers for most memo accounts: the NULL rates
+        // and balances are written as 0.
+        [Fact]
+        public void ImportsWriteAMissingUsdRateOrBalanceAsZero()
+        {
+            Account("001001001001", "FC On Hand");
+            Voucher("000001", "001001001001", "EUR", First.AddDays(-1), 1000, 0, 300000, 0);
+            Deal(First, "Exchange Company A", "Sell", "EUR", 30, 300, bank: "Exchange A");
+            Voucher("000001", "003001001001001", "USD", First.AddDays(-1), 0, 3500, 0, 1000000);
+            using (Window window = new Window(First, First, Period))
+            {
+                window.Click("button1", "Data Import Completed !");
+                window.Click("button3", "FC Data Import Completed !");
+                window.Click("button17", "Memo Items Import Completed !");
+            }
+            Assert.Equal(new[] { "Opening FC On Hand | EUR | 1000 | 0", "Exchange Company A | EUR | 30 | 0" },
+                Db.Written("dealingwith, currencycode, transactionamount, ratefcyperusd", "WHERE statementcode = '4' ORDER BY transactionamount DESC"));
+            Assert.Equal(new[] { "Paid Up Capital | 1000000 | 3500", "WU Advance Reserve | 0 | 0" },
+                Db.Written("dealingwith, transactionamount, ratefcyperusd", "WHERE dealingwith IN ('Paid Up Capital', 'WU Advance Reserve') ORDER BY 1"));
         }
 
         [Fact]

@@ -37,7 +37,7 @@ namespace SBPReporting.Tests
         }
 
         [Fact]
-        public void ZeroOpeningsAddOneZeroOpeningPerDealWithoutOne()
+        public void ZeroOpeningsAddOneZeroOpeningPerKeyWithoutOne()
         {
             Row("2510", "000001", "EUR", First, 500);
             Row("3510", "000001", "EUR", First, 300);
@@ -50,7 +50,6 @@ namespace SBPReporting.Tests
             }
             Assert.Equal(new[]
             {
-                "03/31/2024 00:00:00 | Opening FC On Hand |  | 2024-03-15 00:00:00 | 000001 | EUR | 0 | 0 | 0 | 4 | 1420 | C",
                 "03/31/2024 00:00:00 | Opening FC On Hand |  | 2024-03-15 00:00:00 | 000001 | EUR | 0 | 0 | 0 | 4 | 1420 | C",
             }, Written("dateperiod, dealingwith, transactiontype, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, statementcode, purposecode, transactiontypecode", "dealingwith <> 'Seeded'"));
         }
@@ -87,11 +86,12 @@ namespace SBPReporting.Tests
                 window.OnDialog = dialog => flaggedAgain = Grid(dialog, "CurrencyCode", "Opening", "Closing");
                 window.Control<Button>("button9").PerformClick();
                 window.Wait(() => flaggedAgain != null, "the check run again");
+                Assert.DoesNotContain(window.Messages, m => m.StartsWith("Error"));
             }
-            Assert.Equal(new[] { "000001 EUR 03/15  ", "000001 USD 03/15 100 -5", "000001 USD 03/15 100 -5" }, flagged);
+            Assert.Equal(new[] { "000001 EUR 03/15  ", "000001 USD 03/15 100 -5" }, flagged);
             Assert.Equal(new[] { " 03/31/2024 | Opening FC On Hand | 2024-03-15 00:00:00 | 000001 | EUR | 0 | 4 | 1420 | C" },
                 Written("dateperiod, dealingwith, transdate, branchcode, currencycode, transactionamount, statementcode, purposecode, transactiontypecode", "dealingwith <> 'Seeded'"));
-            Assert.Equal(new[] { "USD 100 -5", "USD 100 -5" }, flaggedAgain);
+            Assert.Equal(new[] { "USD 100 -5" }, flaggedAgain);
         }
 
         [Fact]
@@ -127,8 +127,8 @@ namespace SBPReporting.Tests
                     listed = Grid(dialog, "BranchCode", "CurrencyCode", "Opening", "Purchase", "Sales", "Closing", "Diff");
                     ((Button)dialog.Controls["btnPostDifference"]).PerformClick();
                 };
-                window.Click("button14", "Data Uploaded Successfully");
-                Assert.Contains(window.Messages, m => m.StartsWith("Error in Savning Opening Balance"));
+                window.Click("button14", "Error in Savning Opening Balance");
+                Assert.DoesNotContain("Data Uploaded Successfully", window.Messages);
             }
             Assert.Equal(new[] { "000001  10 0 0 0 -10", "000001 EUR 1000 500 300 1150 -50", "000001 JPY 10 0 0 30 20", "000003 GBP 100 0 0 120 20" }, listed);
             Assert.Equal(new[]
@@ -174,8 +174,22 @@ namespace SBPReporting.Tests
                 "1420 | 000001 | USD | 500 | 500",
                 "2510 | 000001 | 80 | 9",
                 "2510 | 000001 | CNY | 70 | 9",
+                "8420 | 000002 | GBP | 40 | 50",
                 "9999 | 000001 | PKR | 90 | 1",
             }, Written("purposecode, branchcode, currencycode, transactionamount, round(ratefcyperusd::numeric, 2)::float8"));
+        }
+
+        [Fact]
+        public void UpdateCurrenciesWithoutAUsdSellRateLeaveTheRatesAsImportedAndFinish()
+        {
+            Db.Execute("sbpreporting", "INSERT INTO currencylookup VALUES ('CHY', 'CNY')");
+            Row("1420", "000001", "EUR", First, 10000, 300, 10500);
+            Row("2510", "000001", "CHY", First, 70, 40, 9);
+            using (Window window = new Window(First, First, Period))
+            {
+                window.Click("btnUpdateCurrency", "All Currencies Updated!");
+            }
+            Assert.Equal(new[] { "1420 | EUR | 10500", "2510 | CNY | 9" }, Written("purposecode, currencycode, ratefcyperusd"));
         }
     }
 }

@@ -41,6 +41,12 @@ namespace SBPReporting.Tests
                 entry, id, first, last, address, purpose);
         }
 
+        // A row an earlier run stored for a day outside the range: the totals leave it out.
+        private static void EarlierRow(string purpose)
+        {
+            Db.Execute("sbpreporting", "INSERT INTO dailytransaction (dateperiod, dealingwith, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, statementcode, purposecode, customertypecode, routingchannel) VALUES ('02/29/2024', 'Earlier', '2024-02-20', 'APK1', 'PKR', 5000, 1, 20, '1', @p0, 'IND', 'WU')", purpose);
+        }
+
         private static Window Run(string button, string completion)
         {
             Window window = new Window(First, Last, Period);
@@ -65,6 +71,7 @@ namespace SBPReporting.Tests
             Entry(4, "20240315", "APK1", "P", "PKR", 999, 9);
             Entry(5, "20240315", "APK1", "S", "USD", 998, 8);
             Entry(6, "20240317", "APK1", "P", "USD", 997, 7);
+            EarlierRow("9999");
             Run("button5", "WU IB Data Import Completed !");
             Assert.Equal(new[]
             {
@@ -73,7 +80,7 @@ namespace SBPReporting.Tests
                 "03/31/2024 | InBond WU | Sell | 2024-03-16 00:00:00 | APK2 | PKR | -2800 | 1 | -10 |  |  |   | MTCN3 | 9999 | M | IND |  | WU | US",
                 "03/31/2024 | InBond WU Trans BF To HO | Sell | 2024-03-15 00:00:00 | APK190029 | USD | -150 | -42000 | -150 |  |  |  |  | 2110 | M | CE |  | WU | US",
                 "03/31/2024 | InBond WU Trans BF To HO | Sell | 2024-03-16 00:00:00 | APK190029 | USD | -10 | -2800 | -10 |  |  |  |  | 2110 | M | CE |  | WU | US",
-            }, Written("dateperiod, dealingwith, transactiontype, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, customercnic, customername, address, corporatecustomername, purposecode, transactiontypecode, customertypecode, dealticketid, routingchannel, swiftcode"));
+            }, Written("dateperiod, dealingwith, transactiontype, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, customercnic, customername, address, corporatecustomername, purposecode, transactiontypecode, customertypecode, dealticketid, routingchannel, swiftcode").Where(r => !r.Contains("Earlier")));
         }
 
         [Fact]
@@ -103,13 +110,14 @@ namespace SBPReporting.Tests
             Entry(13, "20240315", "APK3", "S", "USD", 0, 1, "O", "1", 999);
             Entry(14, "20240315", "APK3", "S", "USD", 0, 2, "I", "2", 998);
             Entry(15, "20240315", "APK9", "S", "USD", 0, 3, "O", "2", 997);
+            EarlierRow("8888");
             Run("button7", "WU OB  Data Import Completed !");
             Assert.Equal(new[]
             {
                 "OutBond WU | 2024-03-15 00:00:00 | APK4 | PKR | 50000 | 1 | 300 | S2 |  |  | MTCN12 | 1 | 8888 |  | AE",
                 "OutBond WU | 2024-03-15 00:00:00 | APK3 | PKR | 100000 | 1 | 600 | SENDER-ID-012345 | Ali ONeil | Lane 2 | MTCN11 | 1 | 8888 | Gift | AE",
                 "OutBond WU Trans BF To HO | 2024-03-15 00:00:00 | APK310129 | USD | 900 | 150000 | 900 |  |  |  |  | 3 | 3110 |  | US",
-            }, Written("dealingwith, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, customercnic, customername, address, corporatecustomername, statementcode, purposecode, dealticketid, swiftcode"));
+            }, Written("dealingwith, transdate, branchcode, currencycode, transactionamount, ratepkrperfcy, ratefcyperusd, customercnic, customername, address, corporatecustomername, statementcode, purposecode, dealticketid, swiftcode").Where(r => !r.StartsWith("Earlier")));
         }
 
         [Fact]
@@ -136,6 +144,22 @@ namespace SBPReporting.Tests
             Window window = Run("button5", "WU IB Data Import Completed !");
             Assert.Contains(window.Messages, m => m.Contains("value too long"));
             Assert.Equal(new[] { "APK2 | 1", "APK190029 | 2" }, Written("branchcode, statementcode"));
+        }
+
+        [Fact]
+        public void WuInboundImportsThatFailToReadShowTheErrorInsteadOfCompletion()
+        {
+            foreach (string button in new[] { "button5", "button6" })
+            {
+                Entry(1, "2024-03-15", "APK1", "P", "USD", 28000, 100);
+                using (Window window = new Window(First, Last, Period))
+                {
+                    window.Control<System.Windows.Forms.Button>(button).PerformClick();
+                    window.Wait(() => window.Messages.Count == 1, "the failure");
+                    Assert.DoesNotContain("Completed", window.Messages[0]);
+                }
+                Db.Clear("voyager", "txnentry");
+            }
         }
 
         [Fact]
