@@ -1,8 +1,0 @@
-using System.Windows.Forms;
-
-namespace SBPReporting
-{
-    public partial class Form1 : Form
-    {
-    }
-}
