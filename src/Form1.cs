@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -81,22 +82,18 @@ namespace SBPReporting
         {
             InitializeComponent();
 
-            string conKey = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReporting"].ConnectionString;
-            conSBPReporting = new SqlConnection(conKey);
+            conSBPReporting = new SqlConnection(ConfigurationManager.ConnectionStrings["SBPReporting"].ConnectionString);
             conSBPReporting.Open();
 
-            string megramconKey = System.Configuration.ConfigurationManager.ConnectionStrings["MoneyGram"].ConnectionString;
-            conMG = new SqlConnection(megramconKey);
+            conMG = new SqlConnection(ConfigurationManager.ConnectionStrings["MoneyGram"].ConnectionString);
             conMG.Open();
 
-            string WUNSconKey = System.Configuration.ConfigurationManager.ConnectionStrings["Voyager"].ConnectionString;
-            conWUN = new SqlConnection(WUNSconKey);
+            conWUN = new SqlConnection(ConfigurationManager.ConnectionStrings["Voyager"].ConnectionString);
             conWUN.Open();
 
 
 
-            string ForexetConKey = System.Configuration.ConfigurationManager.ConnectionStrings["Forexter"].ConnectionString;
-            conForexter = new OracleConnection(ForexetConKey);
+            conForexter = new OracleConnection(ConfigurationManager.ConnectionStrings["Forexter"].ConnectionString);
             conForexter.Open();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
@@ -26,8 +27,7 @@ namespace SBPReporting
         {
             InitializeComponent();
 
-            string strConncection = System.Configuration.ConfigurationManager.ConnectionStrings["SBPReportingDialogs"].ConnectionString;
-            conSBPReporting = new SqlConnection(strConncection);
+            conSBPReporting = new SqlConnection(ConfigurationManager.ConnectionStrings["SBPReportingDialogs"].ConnectionString);
             conSBPReporting.Open();
             // The connection is given back when the dialog closes.
             FormClosed += delegate { conSBPReporting.Close(); };
