@@ -364,8 +364,6 @@ namespace SBPReporting
 
 
 
-            cmdMG.CommandTimeout = 1000;
-            // Only this later assignment takes effect: 5000 seconds.
             cmdMG.CommandTimeout = 5000;
             cmdMG.Connection = conMG;
             daMG = new SqlDataAdapter(cmdMG);

@@ -23,9 +23,7 @@ namespace SBPReporting
             // every Jan 31 activity. The four USD parts are summed, then negated: 10 + 2 + 0.5 + 0
             // gives -12.5.
             cmdMG.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod,   'InBond Commission MG' as DEALINGWITH, 'Sell' as TRANSACTIONTYPE,  Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) As TRANSDATE,   (select ReportingBranch from branch_mapping where A.LegancyId = branch_mapping.LegacyId) as BRANCHCODE,   'USD' as CURRENCYCODE,  sum((FXRateUSD + CommissionAmtUSD + MKT1USD + MKT2USD) * -1)  as TRANSACTIONAMOUNT,   286 as RATEPKRPERFCY,  1  as RATEFCYPERUSD, ' ' as CUSTOMERCNIC,  ' ' as CUSTOMERNAME,  ' ' as ADDRESS,   ReferenceNo as CORPORATECUSTOMERNAME, ' ' as CORPORATEBRANCHNAME,  ' ' as CounterPartyCode,  '1' as StatementCode,  '2270' as PurposeCode,  'M' as TransactionTypeCode,  'CE' as CustomerTypeCode,  'Home Remittance' as DealTicketId,  'MG' as RoutingChannel, 'USA' as SwiftCode  FROM Trans A where Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and TransType in ('REC') and OrigCountry not in ('PAK')  group by LegancyId,Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)),A.TransType,A.OrigCountry,A.referenceno  order by Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)),LegancyId";
-            cmdMG.CommandTimeout = 1000;
-            // CommandTimeout is in seconds; the later assignment, 5000, is the one in effect for
-            // the fill.
+            // CommandTimeout is in seconds.
             cmdMG.CommandTimeout = 5000;
             cmdMG.Connection = conMG;
             daMG = new SqlDataAdapter(cmdMG);
@@ -117,7 +115,6 @@ namespace SBPReporting
             // CustomerData row. The amount is in PKR, so the PKR rate is 1. RATEFCYPERUSD holds
             // PrincipalUSD, and the summary step below sums that column.
             cmdMG.CommandText= "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod,   'OutBond MG' as DEALINGWITH, 'Sell' as TRANSACTIONTYPE, Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) As TRANSDATE, (select ReportingBranch from branch_mapping where A.LegancyId = branch_mapping.LegacyId) as BRANCHCODE,   'PKR' as CURRENCYCODE,  PrincipalPKR  as TRANSACTIONAMOUNT,   '1' as RATEPKRPERFCY,  PrincipalUSD  as RATEFCYPERUSD, ReceiverID as CUSTOMERCNIC,  ReceiverName as CUSTOMERNAME,  ReceiverAddress as ADDRESS,  A.ReferenceNo as CORPORATECUSTOMERNAME, ' ' as CORPORATEBRANCHNAME,  ' ' as CounterPartyCode,   '1' as StatementCode,  '9999' as PurposeCode,  'M' as TransactionTypeCode,  'IND' as CustomerTypeCode,  'Home Remittance' as DealTicketId,   'MG' as RoutingChannel, OrigCountry as SwiftCode FROM Trans A INNER JOIN CustomerData ON A.TransId = CustomerData.ActivitySno  where Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and TransType in ('SEN') and OrigCountry not in ('PAK')";
-            cmdMG.CommandTimeout = 1000;
             cmdMG.CommandTimeout = 5000;
             cmdMG.Connection = conMG;
             daMG = new SqlDataAdapter(cmdMG);
@@ -195,7 +192,6 @@ namespace SBPReporting
             // term: 5 + 7 becomes -12 either way. RATEFCYPERUSD is the text '1' here and is
             // converted to a number when bound.
             cmdMG.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod,   'OutBond Commission MG' as DEALINGWITH, 'Sell' as TRANSACTIONTYPE,  Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) As TRANSDATE,   (select ReportingBranch from branch_mapping where A.LegancyId = branch_mapping.LegacyId) as BRANCHCODE,   'USD' as CURRENCYCODE,  sum ((FXRateUSD + CommissionAmtUSD + MKT1USD + MKT2USD) )*-1  as TRANSACTIONAMOUNT,   286 as RATEPKRPERFCY,  '1' as RATEFCYPERUSD,  ' ' as CUSTOMERCNIC,  ' ' as CUSTOMERNAME,  ' ' as ADDRESS,   ReferenceNo as CORPORATECUSTOMERNAME, ' ' as CORPORATEBRANCHNAME,  ' ' as CounterPartyCode,  '1' as StatementCode,  '2270' as PurposeCode,  'M' as TransactionTypeCode,  'CE' as CustomerTypeCode,  'Home Remittance' as DealTicketId,  'MG' as RoutingChannel, 'USA' as SwiftCode  FROM Trans A where Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and TransType in ('SEN') and OrigCountry not in ('PAK')  group by LegancyId,Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)),A.TransType,A.OrigCountry,A.referenceno  order by Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)),LegancyId";
-            cmdMG.CommandTimeout = 1000;
             cmdMG.CommandTimeout = 5000;
             cmdMG.Connection = conMG;
             daMG = new SqlDataAdapter(cmdMG);
