@@ -24,7 +24,7 @@ namespace SBPReporting
             // The second and third SELECTs read the bank and card deals: buys with PurposeCode
             // 2110 and sells with 3520. The first SELECT covers customer, exchange company and
             // I.B.T deals.
-            cmdForexter.CommandText = "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH,  TRANSACTIONTYPE,   (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  " +
+            cmdForexter.CommandText = "Select '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH,  TRANSACTIONTYPE,   (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  " +
                   "case when dealingwith = 'Customer Dealing' then equsd else CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)   End END " +
                   " AS RateFCYPerUSD,  replace(ID_PASSPORTNO, '-', '') AS CustomerCNIC,  " +
                   " CASE WHEN DEALINGWITH = 'Exchange Company OutSide' THEN replace(BANK_EXCCO, '''', '') ELSE replace(CUSTOMERNAME, '''', '') END as CUSTOMERNAME,  replace(ADDRESS, '''', '') as ADDRESS, " +
@@ -74,27 +74,27 @@ namespace SBPReporting
                   " from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno " +
                   " where dealingwith IN('Exchange Company A', 'Exchange Company B', 'Exchange Company OutSide', 'Customer Dealing', 'I.B.T') " +
                   " and A.status = 0 " +
-                  " and vm.vdate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "'" +
+                  " and vm.vdate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "'" +
 
 
 
 
               " UNION ALL " +
-              "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
+              "Select '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
                   " End AS RateFCYPerUSD,   CASE WHEN replace(BANK_EXCCO, '''', '') = 'Habib Metro Ltd' THEN '64'  " +
                   " WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '14'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '60'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '86'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '69'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '17'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '67'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '53'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '66'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '89'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '23'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '62'  ELSE '0'  END AS CustomerCNIC,  '' as CUSTOMERNAME,  '' as ADDRESS,   replace(BANK_EXCCO, '''', '') AS CorporateCustomerName,  CASE WHEN replace(BANK_EXCCO,'''','') = 'Habib Metro Ltd' THEN '245' 	WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '138'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '83'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '103'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '27'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '678'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '735'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '620'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '768'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '10'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '355'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '56'  ELSE '0' END AS CorporateBranchName,  CONTRABRANCH as CounterPartyCode,  '4' as StatementCode,  '2110' as PurposeCode,  'B' as TransactionTypeCode,  'AD' as CustomerTypeCode, " +
               " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId, ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and A.status = 0 and TRANSACTIONTYPE = 'Buy'" +
-              " and vm.vdate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "'" +
+              " and vm.vdate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "'" +
 
 
 
 
               " UNION ALL " +
-              "Select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
+              "Select '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "'  AS DatePeriod, DEALINGWITH, TRANSACTIONTYPE,  (SELECT Vdate FROM vouchermaster WHERE fkbrcode = A.fkbrcode AND vno = A.fkvno AND status = 0)  AS TransDate,  A.FKBRCODE AS BranchCode, A.FCCODE AS CurrencyCode, FCQTY AS TransactionAmount, FCRATE AS RatePKRPerFCY,  CASE WHEN A.fccode = 'USD' THEN 1 ELSE Round(((A.FCQTY* A.FCRate) / (select Round(Sum(fc1.fcqty * fc1.FCRate) / Sum(fc1.FCQty), 2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = A.CreateDate AND fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD') ) / (A.fcqty),6)  " +
                   " End AS RateFCYPerUSD,   CASE WHEN replace(BANK_EXCCO, '''', '') = 'Habib Metro Ltd' THEN '64'  " +
                   " WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '14'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '60'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '86'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '69'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '17'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '67'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '53'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '66'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '89'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '23'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '62'  ELSE '0'  END AS CustomerCNIC,  '' as CUSTOMERNAME,  '' as ADDRESS,  replace(BANK_EXCCO, '''', '') AS CorporateCustomerName,  CASE WHEN replace(BANK_EXCCO,'''','') = 'Habib Metro Ltd' THEN '245' 	WHEN replace(BANK_EXCCO,'''','') = 'Allied Bank Ltd' THEN '138'  WHEN replace(BANK_EXCCO,'''','') = 'Faysal Bank Ltd' THEN '83'  WHEN replace(BANK_EXCCO,'''','') = 'United Bank Ltd' THEN '103'  WHEN replace(BANK_EXCCO,'''','') = 'Al Baraka Bank (Pakistan)Limited' THEN '27'  WHEN replace(BANK_EXCCO,'''','') = 'Askari Bank Ltd' THEN '678'  WHEN replace(BANK_EXCCO,'''','') = 'Meezan Bank Ltd' THEN '735'  WHEN replace(BANK_EXCCO,'''','') = 'Bank AlFalah Ltd' THEN '620'  WHEN replace(BANK_EXCCO,'''','') = 'Silk Bank Ltd' THEN '768'  WHEN replace(BANK_EXCCO,'''','') = 'Burj Bank Ltd' THEN '10'  WHEN replace(BANK_EXCCO,'''','') = 'Bank A L Habib Ltd' THEN '355'  WHEN replace(BANK_EXCCO,'''','') = 'M C B Bank Ltd' THEN '56'  ELSE '0' END AS CorporateBranchName,  CONTRABRANCH as CounterPartyCode,  '4' as StatementCode,  '3520' as PurposeCode,  'B' as TransactionTypeCode, 'AD' as CustomerTypeCode, " +
               " CASE WHEN fcinbankcode = '6' THEN '6' WHEN fcinbankcode = '80' THEN '80' WHEN fcinbankcode = '38' THEN '38' WHEN fcinbankcode = '81' THEN '81'  ELSE '0' END as DealTicketId,  ' ' as RoutingChannel  from FCTransaction A   INNER JOIN vouchermaster vm on   vm.fkbrcode = A.fkbrcode AND vm.vno = A.fkvno  where dealingwith IN('Bank Dealing', 'Credit Cards', 'Debit Cards', 'InterBank CDC', 'Travel Services Fee','Disposal Of FCY','Haji Pilgrims')  and TRANSACTIONTYPE = 'Sell' and " +
-              " A.status = 0 and vm.vdate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "'";
+              " A.status = 0 and vm.vdate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "'";
 
 
 
@@ -211,7 +211,7 @@ namespace SBPReporting
                  " (select transactionamount from dailytransaction where purposecode = 1420 and currencycode = A.currencycode and statementcode = a.statementcode and branchcode = a.branchcode and transdate = a.transdate ) as Opening" +
                  " ,   (select transactionamount from dailytransaction where purposecode = 8420 and currencycode = A.currencycode and statementcode = a.statementcode and transdate = a.transdate and branchcode = a.branchcode) as closing" +
                  " from dailytransaction A" +
-                 " where A.transdate between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and A.statementcode = 4) B" +
+                 " where A.transdate between '" + dateTimePicker1.Value.ToString("MM/dd/yyyy") + "' and '" + dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and A.statementcode = 4) B" +
                  " where B.opening is null";
 
 
@@ -282,7 +282,7 @@ namespace SBPReporting
                     "  (select transactionamount from dailytransaction where purposecode = 1420 and currencycode = A.currencycode and statementcode = a.statementcode and branchcode = a.branchcode and transdate = a.transdate) as Opening" +
                     "  ,    (select transactionamount from dailytransaction where purposecode = 8420 and currencycode = A.currencycode and statementcode = a.statementcode and transdate = a.transdate and branchcode = a.branchcode) as closing" +
                     "  from dailytransaction A" +
-                    "  where A.transdate between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and statementcode = 4 " +
+                    "  where A.transdate between '" + dateTimePicker1.Value.ToString("MM/dd/yyyy") + "' and '" + dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and statementcode = 4 " +
                     " ) " +
                     " B where B.Opening is null or B.Closing < 0";
 
@@ -352,7 +352,7 @@ namespace SBPReporting
             // This selects received transfers (TransType REC) whose OrigCountry is not PAK.
             // Passing activitydate through style 101 drops the time, so both range ends cover
             // whole days.
-            cmdMG.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod," +
+            cmdMG.CommandText = "SELECT '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "' AS DatePeriod," +
                 "   'InBond MG' as DEALINGWITH, 'Sell' as TRANSACTIONTYPE, Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) As TRANSDATE, " +
                 " (select ReportingBranch from branch_mapping where A.LegancyId = branch_mapping.LegacyId) as BRANCHCODE, " +
                 "   'PKR' as CURRENCYCODE,  PrincipalPKR * -1 as TRANSACTIONAMOUNT,   '1' as RATEPKRPERFCY,  PrincipalUSD * -1 as RATEFCYPERUSD, ReceiverID as CUSTOMERCNIC, " +
@@ -360,7 +360,7 @@ namespace SBPReporting
                 " '1' as StatementCode,  '9999' as PurposeCode,  'M' as TransactionTypeCode,  'IND' as CustomerTypeCode,  'Home Remittance' as DealTicketId,  " +
                 " 'MG' as RoutingChannel, OrigCountry as SwiftCode " +
                 " FROM Trans A INNER JOIN CustomerData ON A.TransId = CustomerData.ActivitySno  " +
-                "  where Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and TransType in ('REC') and OrigCountry not in ('PAK')";
+                "  where Convert(datetime,CONVERT(VARCHAR(10),activitydate,101)) between '" + dateTimePicker1.Value.ToString("MM/dd/yyyy") + "' and '" + dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and TransType in ('REC') and OrigCountry not in ('PAK')";
 
 
 
@@ -421,8 +421,8 @@ namespace SBPReporting
                     }
                 }
                 cmdSBPReporting.Parameters.Clear();
-                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
-                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", dateTimePicker1.Value.ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", dateTimePicker2.Value.ToString("MM/dd/yyyy"));
 
 
 

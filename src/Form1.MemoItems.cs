@@ -23,7 +23,7 @@ namespace SBPReporting
             // in the same order. Oracle matches union columns by position and takes the names from
             // the first block, and the insert below reads them by those names.
             cmdForexter.CommandText = "SELECT '" +
-                Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
+                dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
                 "DESCRIPTION AS DealingWith, " +
                 "' ' AS TRANSACTIONTYPE,  " +
                 "VDATE AS TransDate,'000001' AS BranchCode,  " +
@@ -43,13 +43,13 @@ namespace SBPReporting
                 "left JOIN vouchermaster vm " +
                 "ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = vd.status  " +
                     "where  Vd.status = 0  and   Vd.fkaccountid = '002001001008001' " +
-                    " and Vd.VDate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
-                    "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") +
-                    "' Union All  SELECT To_Date('" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "') AS VDATE, 'WU Advance Reserve' AS DESCRIPTION, Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - FCDR) End AS fccr, Case When SUM(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr FROM VOUCHERDETAIL "
+                    " and Vd.VDate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
+                    "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") +
+                    "' Union All  SELECT To_Date('" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "') AS VDATE, 'WU Advance Reserve' AS DESCRIPTION, Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - FCDR) End AS fccr, Case When SUM(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr FROM VOUCHERDETAIL "
                 + "where status = 0  and fkaccountid = '002001001008001'  and VDate< '" +
-                Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' ) " +
+                dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' ) " +
                 "DERIVEDTBL group by VDate, DESCRIPTION  UNION ALL  SELECT '" +
-                Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod, " +
+                dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod, " +
                 "DESCRIPTION AS DealingWith, ' ' AS TRANSACTIONTYPE, " +
                 "VDATE AS TransDate,'000001' AS BranchCode,  'USD' AS CurrencyCode, " +
                 "CASE WHEN Sum(fcdr)-Sum(fccr) < 0 THEN 0 else Sum(fcdr) - Sum(fccr) end AS TransactionAmount,  " +
@@ -64,17 +64,17 @@ namespace SBPReporting
                 "Select Vd.VDate,  'WU Advice Receivable' As Description,  Vd.FCDr, Vd.Dr, Vd.FCCr, Vd.Cr, " +
                 "Vd.Rate from voucherdetail Vd  left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = " +
                     "vd.fkvno AND vm.status = vd.status  where  Vd.status = 0  and   Vd.fkaccountid = '001001002005001'" +
-                    "  and Vd.VDate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
-                    "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") +
-                    "' Union All  SELECT To_Date('" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    "  and Vd.VDate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
+                    "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") +
+                    "' Union All  SELECT To_Date('" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "') AS VDATE, 'WU Advice Receivable' AS DESCRIPTION,  Case When SUM(FCDR - FCCR) > 0  then  SUM(" +
                     "FCDR - FCCR) else 0 End AS fcdr, Case When SUM(DR - Cr) > 0 Then Sum(DR-CR) else 0 End AS dr," +
                     "Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - FCDR) End AS fccr,  Case When SUM(Dr" +
                     " - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr, 0 AS Rate FROM VOUCHERDETAIL  " +
                 "where status = 0  and fkaccountid = '001001002005001'  and VDate< '" +
-                Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' )" +
+                dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' )" +
                 " DERIVEDTBL group by VDate, DESCRIPTION  UNION ALL  SELECT '" +
-                Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' " +
+                dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' " +
                 "AS DatePeriod, DESCRIPTION AS DealingWith, ' ' AS TRANSACTIONTYPE, VDATE AS TransDate," +
                 "'000001' AS BranchCode,  'USD' AS CurrencyCode, " +
                 "CASE WHEN Sum(fccr)-Sum(fcdr) < 0 THEN 0 else Sum(fccr) - Sum(fcdr) end AS TransactionAmount, " +
@@ -87,30 +87,30 @@ namespace SBPReporting
                 ", Vd.Cr, Vd.Rate from voucherdetail Vd  " +
                     "left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = " +
                     "vd.status  where  Vd.status = 0  and  Vd.fkaccountid = '002001001004002'  and Vd.VDate Between '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" +
-                    Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "' Union All  SELECT To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" +
+                    dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "' Union All  SELECT To_Date('" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "') AS VDATE, 'WU Advice Payable' AS DESCRIPTION,  "
                     + "Case When SUM(FCDR - FCCR) > 0  then  SUM(FCDR - FCCR) else 0 End AS fcdr, Case When SUM(DR - " +
                     "Cr) > 0 Then Sum(DR-CR) else 0 End AS dr,Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - " +
                     "FCDR) End AS fccr,  Case When SUM(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr, 0 AS Rate" +
                     " FROM VOUCHERDETAIL  where status = 0  and fkaccountid = '002001001004002'  and VDate< '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' ) DERIVEDTBL " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' ) DERIVEDTBL " +
                     "group by VDate, DESCRIPTION  UNION ALL  " +
-                    "SELECT '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    "SELECT '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "' AS DatePeriod, DESCRIPTION AS DealingWith, ' ' AS TRANSACTIONTYPE," +
                     " VDATE AS TransDate,'000001' AS BranchCode,  'USD' AS CurrencyCode, " +
                     "Sum(fccr) AS TransactionAmount, Sum(cr) AS RatePKRPerFCY, Sum(fccr) AS RateFCYPerUSD," +
                     "  ' ' AS CustomerCNIC, ' ' AS CustomerName, ' ' AS Address," +
                     " ' ' AS CorporateCustomerName,' ' AS CorporateBranchName,  ' ' AS CounterPartyCode," +
                     "'5' AS StatementCode,  '8510' AS PurposeCode,'M' AS TransactionTypeCode,'CE' AS CustomerTypeCode," +
-                    "'' AS DealTicketId, 'MG' AS RoutingChannel,  ' ' AS SwiftCode    from( SELECT Vd.VDate, 'MG Advance Reserve' As Description,  Vd.FCCr, Vd.Cr from voucherdetail Vd  left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = vd.status  where  Vd.status = 0  and   Vd.fkaccountid = '002001001008002'  and Vd.VDate Between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "' Union All  SELECT To_Date('" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    "'' AS DealTicketId, 'MG' AS RoutingChannel,  ' ' AS SwiftCode    from( SELECT Vd.VDate, 'MG Advance Reserve' As Description,  Vd.FCCr, Vd.Cr from voucherdetail Vd  left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = vd.status  where  Vd.status = 0  and   Vd.fkaccountid = '002001001008002'  and Vd.VDate Between '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" + dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "' Union All  SELECT To_Date('" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "') AS VDATE, 'MG Advance Reserve' AS DESCRIPTION, Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(" +
                     "FCCR - FCDR) End AS fccr,  Case When SUM(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr" +
                     " FROM VOUCHERDETAIL where status = 0  and fkaccountid = '002001001008002'  and VDate< '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' ) DERIVEDTBL group" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' ) DERIVEDTBL group" +
                     " by VDate, DESCRIPTION  UNION ALL " +
-                    "SELECT '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' " +
+                    "SELECT '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' " +
                     "AS DatePeriod, DESCRIPTION AS DealingWith, ' ' AS TRANSACTIONTYPE," +
                     " VDATE AS TransDate,'000001' AS BranchCode, 'USD' AS CurrencyCode, " +
                     "CASE WHEN Sum(fcdr)-Sum(fccr) < 0 THEN 0 else Sum(fcdr) - Sum(fccr) end AS TransactionAmount," +
@@ -124,18 +124,18 @@ namespace SBPReporting
                     "left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = vd" +
                     ".status  " +
                     "where  Vd.status = 0  and Vd.fkaccountid = '001001002005002'  and Vd.VDate Between '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" +
-                    Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" +
+                    dateTimePicker2.Value.ToString("dd-MMM-yyyy") +
                     "' Union All  SELECT To_Date('" +
-                    "" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "') AS VDATE, 'MG " +
+                    "" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "') AS VDATE, 'MG " +
                     "Advice Receivable' AS DESCRIPTION,  Case When SUM(FCDR - FCCR) > 0  then  SUM(FCDR - FCCR) else 0 " +
                     "End AS fcdr, Case When SUM(DR - Cr) > 0 Then Sum(DR-CR) else 0 End AS dr,Case When SUM(FCDR - FCCR)" +
                     " > 0  then  0 else SUM(FCCR - FCDR) End AS fccr,  Case When SUM(Dr - Cr) > 0 Then 0 else Sum(Cr -" +
                     " Dr) End AS cr, 0 AS Rate FROM VOUCHERDETAIL  where status = 0  and fkaccountid = '001001002005002'" +
                     " and VDate< '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "')" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "')" +
                     " DERIVEDTBL group by VDate, DESCRIPTION UNION ALL " +
-                    "SELECT '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    "SELECT '" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "' AS DatePeriod, DESCRIPTION AS DealingWith, ' ' AS TRANSACTIONTYPE, VDATE AS TransDate," +
                     "'000001' AS BranchCode, 'USD' AS CurrencyCode, CASE WHEN Sum(fccr)-Sum" +
                     "(fcdr) < 0 THEN 0 else Sum(fccr) - Sum(fcdr) end AS TransactionAmount, CASE WHEN Sum(cr) - Sum(dr) " +
@@ -147,18 +147,18 @@ namespace SBPReporting
                     "Payable' As Description,  Vd.FCDr, Vd.Dr, Vd.FCCr, Vd.Cr, Vd.Rate from voucherdetail Vd  left " +
                     "JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = vd.status" +
                     "  where  Vd.status = 0  and  Vd.fkaccountid = '002001001004004'  and Vd.VDate Between '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" +
-                    Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "' Union All SELECT To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" +
+                    dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "' Union All SELECT To_Date('" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "') AS VDATE, 'MG Advice Payable' AS DESCRIPTION,  Case When SUM(FCDR - FCCR) > 0  then  SUM(" +
                     "FCDR - FCCR) else 0 End AS fcdr, Case When SUM(DR - Cr) > 0 " +
                     "Then Sum(DR-CR) else 0 End AS dr,Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - FCDR) " +
                     "End AS fccr,  Case When " +
                     "SUM(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr, 0 AS Rate FROM VOUCHERDETAIL  where status = 0 " +
                     " and fkaccountid = '002001001004004' and VDate< '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' ) DERIVE" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' ) DERIVE" +
                     "DTBL group by VDate, DESCRIPTION UNION ALL  SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod, DESCRIPTION " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod, DESCRIPTION " +
                     "AS DealingWith, ' ' AS TRANSACTIONTYPE, VDATE AS TransDate,'000001' AS BranchCode, 'USD' AS " +
                     "CurrencyCode, CASE WHEN Sum(cr) - Sum(dr) < 0 THEN 0 ELSE Sum(cr)" +
                     "-Sum(dr) end AS TransactionAmount," +
@@ -171,19 +171,19 @@ namespace SBPReporting
                     " 'Paid Up Capital' As Description,  Vd.FCDr, Vd.Dr, Vd.FCCr, Vd.Cr, Vd.Rate from voucherdetail" +
                     " Vd  left JOIN vouchermaster vm ON vm.fkbrcode = vd.fkbrcode AND vm.vno = vd.fkvno AND vm.status = " +
                     "vd.status  where  Vd.status = 0  and  Vd.fkaccountid = '003001001001001'  and Vd.VDate Between '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' and '" +
-                    Convert.ToDateTime(dateTimePicker2.Value).ToString("dd-MMM-yyyy") + "' Union All SELECT To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "') AS VDATE, " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' and '" +
+                    dateTimePicker2.Value.ToString("dd-MMM-yyyy") + "' Union All SELECT To_Date('" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "') AS VDATE, " +
                     "'Paid Up Capital' AS DESCRIPTION,  Case When SUM(FCDR - FCCR) > 0  " +
                     "then  SUM(FCDR - FCCR) else 0 End AS fcdr, Case When SUM(DR - Cr) > 0 Then Sum(DR-CR) else 0 End " +
                     "AS dr,Case When SUM(FCDR - FCCR) > 0  then  0 else SUM(FCCR - FCDR) End AS fccr,  Case When SUM" +
                     "(Dr - Cr) > 0 Then 0 else Sum(Cr - Dr) End AS cr, 0 AS Rate FROM VOUCHERDETAIL  where status = 0  " +
                     "and fkaccountid = '003001001001001' and VDate< '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' ) " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' ) " +
                     "DERIVEDTBL group by VDate, DESCRIPTION UNION ALL SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "' AS DatePeriod,'Pending DD/TT' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS " +
                     "TransDate," +
                     "'000001' AS BranchCode, fkfccode AS CurrencyCode, fcamount AS TransactionAmount,   fcamount *fcrate" +
                     " AS RatePKRPerFCY, EQUSD AS RateFCYPerUSD, '64' AS CustomerCNIC, ' ' AS CustomerName, ' ' AS Address," +
@@ -194,13 +194,13 @@ namespace SBPReporting
                     "2) from fctransaction fc1 where fc1.status = 0 and fc1.CreateDate = applicationddtt.CreateDate AND " +
                     " fc1.dealingwith = 'Customer Dealing' and fc1.FCCode = 'USD'), 2) AS EQUSD FROM applicationddtt" +
                     " WHERE      status = 0 AND createdate <= '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AND senddate IS NULL " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AND senddate IS NULL " +
                     "OR status = 0 AND createdate <= '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AND senddate > '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "'  )  UNION ALL SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod,'Future Buy' " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AND senddate > '" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "'  )  UNION ALL SELECT '" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod,'Future Buy' " +
                     "AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS TransDate," +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS TransDate," +
                     "'000001' AS BranchCode, fccode AS CurrencyCode, fcqty AS TransactionAmount, EQPKR AS RatePKRPerFCY" +
                     ", EQUSD AS RateFCYPerUSD, '64' AS CustomerCNIC, ' ' AS CustomerName, ' ' AS Address, ' ' AS " +
                     "CorporateCustomerName,' ' AS CorporateBranchName, ' ' AS CounterPartyCode,'5' AS StatementCode, " +
@@ -213,12 +213,12 @@ namespace SBPReporting
                     "fc1.FCCode),2) End as EQUSD, FC.FutureDate as futdate FROM fctransaction FC WHERE FC.Status = 0 " +
                     "and FC.FutureDate is not null and  FC.TransactionType = 'Buy' " +
                     "and FC.dealingwith NOT in ('Customer Dealing', 'I.B.T') and FC.FutureDate > '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AND FC.createdate < '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "'  " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AND FC.createdate < '" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "'  " +
                     "order by FC.createdate,FC.bank_excco,FC.FCCode  )  UNION all SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
                     "'Future Sell' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS TransDate" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS TransDate" +
                     "," +
                     "'000001' AS BranchCode, fccode AS CurrencyCode, fcqty AS TransactionAmount,  EQPKR AS " +
                     "RatePKRPerFCY,  " +
@@ -234,12 +234,12 @@ namespace SBPReporting
                     " FC.FutureDate as futdate FROM fctransaction FC WHERE FC.Status = 0 and FC.FutureDate is not null" +
                     " and  FC.TransactionType = 'Sell' and FC.dealingwith NOT in ('Customer Dealing', 'I.B.T') and FC" +
                     ".FutureDate > '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AND FC.createdate < '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "'   " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AND FC.createdate < '" +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "'   " +
                     "order by FC.createdate,FC.bank_excco,FC.FCCode  )  UNION ALL SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' " +
                     "AS DatePeriod,'TOM Buy' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "', 'dd-Mon-yyyy') AS TransDate,'000001' AS BranchCode, fccode AS CurrencyCode, fcqty AS" +
                     " TransactionAmount, EQPKR AS RatePKRPerFCY, EQUSD AS RateFCYPerUSD, '64' AS CustomerCNIC, " +
                     "' ' AS CustomerName, ' ' AS Address, ' ' AS CorporateCustomerName,' ' AS CorporateBranchName," +
@@ -252,11 +252,11 @@ namespace SBPReporting
                     "  and fc1.FCCode = 'USD' group by fc1.FCCode),2) End as EQUSD, FC.FutureDate as futdate " +
                     "FROM fctransaction FC WHERE FC.Status = 0 and FC.FutureDate is not null and  FC.TransactionType = " +
                     "'Buy' and FC.dealingwith NOT in ('Customer Dealing', 'I.B.T') and FC.TOM = 'True' AND " +
-                    "FC.createdate = To_Date('" + Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    "FC.createdate = To_Date('" + dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "', 'dd-Mon-yyyy') - 1  order by FC.createdate,FC.bank_excco,FC.FCCode  )  UNION ALL SELECT '" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "' AS DatePeriod," +
                     "'TOM Sell' AS DealingWith, ' ' AS TRANSACTIONTYPE, To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS " +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") + "', 'dd-Mon-yyyy') AS " +
                     "TransDate,'000001' AS BranchCode, fccode AS CurrencyCode, fcqty AS TransactionAmount, EQPKR AS " +
                     "RatePKRPerFCY, EQUSD AS RateFCYPerUSD, '64' AS CustomerCNIC, ' ' AS CustomerName, " +
                     "' ' AS Address, ' ' AS CorporateCustomerName,' ' AS CorporateBranchName, " +
@@ -270,7 +270,7 @@ namespace SBPReporting
                     " FC.FutureDate as futdate FROM fctransaction FC WHERE FC.Status = 0 and FC.FutureDate is not null" +
                     " and  FC.TransactionType = 'Sell' and FC.dealingwith NOT in ('Customer Dealing', 'I.B.T') and FC" +
                     ".TOM = 'True' AND FC.createdate = To_Date('" +
-                    Convert.ToDateTime(dateTimePicker1.Value).ToString("dd-MMM-yyyy") +
+                    dateTimePicker1.Value.ToString("dd-MMM-yyyy") +
                     "', 'dd-Mon-yyyy') - 1  order by FC.createdate,FC.bank_excco,FC.FCCode  )  ";
 
             // OracleCommand timeout is in seconds, and this single query carries every block, so

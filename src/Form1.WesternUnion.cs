@@ -66,7 +66,7 @@ namespace SBPReporting
             // ClearFXRec is 0. For example, Rec -5, USD -2 and Pay -300 add 2 to TRANSACTIONAMOUNT
             // and 300 to RATEPKRPERFCY. RATEFCYPERUSD repeats the USD total, so both "rate"
             // columns hold sums, not rates.
-            cmdWUN.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
+            cmdWUN.CommandText = "SELECT '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
                  "'InBond Commission WU' as DEALINGWITH, " +
                  " 'Sell' as TRANSACTIONTYPE, " +
                  "CONVERT(DateTime, Left(txnEntry.RepDate, 8), 101) As TRANSDATE, " +
@@ -92,8 +92,8 @@ namespace SBPReporting
                  "'WU' as RoutingChannel, " +
                  "'US' as SwiftCode " +
                  " FROM Voyager..txnTemplate RIGHT OUTER JOIN Voyager..txnEntry ON txnTemplate.Entry_ID = txnEntry.ID " +
-                 " where CONVERT(DATETIME, LEFT(txnEntry.RepDate,8),101) between '" + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + " ' and '" + 
-                 Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and txnEntry.SendPayIndicator = 'P' and RecCurrencyCode not in ('PKR') " +
+                 " where CONVERT(DATETIME, LEFT(txnEntry.RepDate,8),101) between '" + dateTimePicker1.Value.ToString("MM/dd/yyyy") + " ' and '" + 
+                 dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and txnEntry.SendPayIndicator = 'P' and RecCurrencyCode not in ('PKR') " +
                  " group by txnEntry.RepDate";
 
             // CommandTimeout is in seconds, so 5000 allows about 83 minutes for the source query.
@@ -273,7 +273,7 @@ namespace SBPReporting
             // whose columns are not selected. The literals '1', '8888', 'IND' and 'WU' are what
             // the aggregate insert below filters on, so changing any of them here changes which
             // rows it totals.
-            cmdWUN.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
+            cmdWUN.CommandText = "SELECT '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
                  " 'OutBond WU' as DEALINGWITH, " +
                  "'Sell' as TRANSACTIONTYPE, " +
                  "CONVERT(DateTime, LEFT(txnEntry.RepDate, 8), 101) AS TRANSDATE, " +
@@ -316,7 +316,7 @@ namespace SBPReporting
                  "   WHERE ((txnEntry.Source)>'1') AND " +
                  "  CONVERT(DateTime, " +
                  "LEFT(txnEntry.RepDate, 8), 101) between " +
-                 " ' " + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and txnEntry.Direction in ('O') ";
+                 " ' " + dateTimePicker1.Value.ToString("MM/dd/yyyy") + "' and '" + dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and txnEntry.Direction in ('O') ";
 
             // 5000 seconds, about 83 minutes, for the source query.
             cmdWUN.CommandTimeout = 5000;
@@ -402,8 +402,8 @@ namespace SBPReporting
                 // Removes the last row's parameters, because the aggregate text takes only the
                 // picked range.
                 cmdSBPReporting.Parameters.Clear();
-                cmdSBPReporting.Parameters.AddWithValue("@FromDate", Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy"));
-                cmdSBPReporting.Parameters.AddWithValue("@ToDate", Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@FromDate", dateTimePicker1.Value.ToString("MM/dd/yyyy"));
+                cmdSBPReporting.Parameters.AddWithValue("@ToDate", dateTimePicker2.Value.ToString("MM/dd/yyyy"));
                 // The columns are deliberately crossed. TransactionAmount and RateFCYPerUSD both
                 // become sums of the stored RateFCYPerUSD, which is the USD principal.
                 // RatePKRPerFCY becomes the sum of the stored TransactionAmount, which is the PKR
@@ -435,7 +435,7 @@ namespace SBPReporting
                            "RoutingChannel," +
                            "SwiftCode " +
                            ") " +
-                           " select '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' as DatePeriod, " +
+                           " select '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "' as DatePeriod, " +
                            " 'OutBond WU Trans BF To HO' as DealingWith, " +
                            " 'Sell' as TransactionType, " +
                            " TransDate, " +
@@ -507,7 +507,7 @@ namespace SBPReporting
             // zeroed. TRANSACTIONAMOUNT and RATEFCYPERUSD both hold the USD charges plus FX, and
             // RATEPKRPERFCY holds the REC charges plus FX. Grouping uses the full RepDate while
             // TransDate uses its first eight characters, so one day can yield several rows.
-            cmdWUN.CommandText = "SELECT '" + Convert.ToDateTime(dateTimePicker3.Value).ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
+            cmdWUN.CommandText = "SELECT '" + dateTimePicker3.Value.ToString("MM/dd/yyyy") + "' AS DatePeriod, " +
                  " 'OutBond Commission WU' as DEALINGWITH, " +
                  "'Sell' as TRANSACTIONTYPE, " +
                  " CONVERT(DateTime, LEFT(txnEntry.RepDate, 8), 101) AS TRANSDATE," +
@@ -545,7 +545,7 @@ namespace SBPReporting
                  " txnTemplate ON txnEntry.ID = txnTemplate.Entry_ID " +
                  "  WHERE((txnEntry.Source) > '1') AND " +
                  " CONVERT(DateTime, LEFT(txnEntry.RepDate, 8), 101) between " +
-                 " ' " + Convert.ToDateTime(dateTimePicker1.Value).ToString("MM/dd/yyyy") + "' and '" + Convert.ToDateTime(dateTimePicker2.Value).ToString("MM/dd/yyyy") + "' and " +
+                 " ' " + dateTimePicker1.Value.ToString("MM/dd/yyyy") + "' and '" + dateTimePicker2.Value.ToString("MM/dd/yyyy") + "' and " +
                  " txnEntry.Direction in ('O') " +
                  " group by txnEntry.RepDate";
 
